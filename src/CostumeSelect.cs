@@ -59,7 +59,7 @@ public class CostumeSelect : MonoBehaviour
         VOHandler.inst.CostumeSelect();
         CoinDisplay.Show();
 
-        EnvironmentDatabase.Trigger(EnvironmentDatabase.Type.UI_CostumeSelect);
+        EnvironmentDatabase.Trigger(EnvironmentDatabase.Type.UI_CostumeSelect, true);
         background = UI3DBackgrounds.InitialiseCostumeSelect();
 
         currentSelection = null;

@@ -38,7 +38,7 @@ public class EOR : MonoBehaviour
         AudioController.StopCategory("SFX", 0);
         AudioController.StopCategory("Pickups", 0);
 
-        EnvironmentDatabase.Trigger(EnvironmentDatabase.Type.UI_EndOfRound);
+        EnvironmentDatabase.Trigger(EnvironmentDatabase.Type.UI_EndOfRound, true);
         background = UI3DBackgrounds.InitialiseEOR();
 
         this.gameObject.SetActive(true);

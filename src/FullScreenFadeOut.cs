@@ -41,7 +41,7 @@ public class FullScreenFadeOut : MonoBehaviour
 	
 	
 	// -----------------------------------------------------------------------
-	public static void ShowLoading(FadeOutCallback cb)
+	public static void ShowLoading(FadeOutCallback cb = null)
 	{
 		if (instance != null)
 		{
@@ -52,7 +52,7 @@ public class FullScreenFadeOut : MonoBehaviour
 	
 	
 	// -----------------------------------------------------------------------
-	public static void Hide(FadeOutCallback cb)
+	public static void Hide(FadeOutCallback cb = null)
 	{
 		if (instance != null)
 		{

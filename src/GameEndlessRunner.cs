@@ -69,7 +69,7 @@ public class GameEndlessRunner : MonoBehaviour
         AudioController.SetCategoryVolume("Pickups", PlayerSaveData.IsSFXMuted() == false ? 1.0f : 0.0f);
 
         // Voice-over is muted for any language other than English, overriding the SFX setting.
-        if (LocManager.Instance.CurrentLanguage != LanguageCode.EN)
+        if (LocManager.Instance.CurrentLanguage != LocManager.Languages.English)
         {
             AudioController.SetCategoryVolume("VO", 0f);
         }

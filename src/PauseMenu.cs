@@ -109,7 +109,7 @@ public class PauseMenu : MonoBehaviour {
 		AudioController.SetCategoryVolume("Pickups", !muted ? 1.0f : 0.0f);
 
 		// Voice stays silent for any language other than English, even when sound effects are on.
-		if (LocManager.Instance.CurrentLanguage != LocManager.Language.English) {
+		if (LocManager.Instance.CurrentLanguage != LocManager.Languages.English) {
 			AudioController.SetCategoryVolume("VO", 0.0f);
 		}
     }

@@ -53,7 +53,7 @@ public class SettingsMenu : MonoBehaviour {
             // Voice volume changes only when sound effects are on, so a muted player stays muted;
             // non-English languages turn voice off.
             if (!PlayerSaveData.IsSFXMuted()) {
-                AudioController.SetCategoryVolume("VO", LocManager.Instance.CurrentLanguage != LocManager.Language.English ? 0.0f : 1.0f);
+                AudioController.SetCategoryVolume("VO", LocManager.Instance.CurrentLanguage != LocManager.Languages.English ? 0.0f : 1.0f);
             }
         }
     }

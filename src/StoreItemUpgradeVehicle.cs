@@ -30,7 +30,7 @@ public class StoreItemUpgradeVehicle : MonoBehaviour
         vehiclePart = part;
         // Any rarity other than Rare or Epic falls to the default branch and uses the common cost
         // table.
-        switch (part.rarity)
+        switch ((VehiclePart.Rarity)part.rarity)
         {
             default:
                 upgradeCosts = GameData.instance.commonUpgradeCosts;

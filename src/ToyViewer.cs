@@ -223,7 +223,7 @@ public class ToyViewer : MonoBehaviour
 
             // setup movable location
             currentCarouselItem.cameraProfile.focusNode = UnityUtil.FindChild(modelInstance.transform, "Loc_Model");
-            rotatingCameraInput.SetCameraProfile(currentCarouselItem.cameraProfile);
+            rotatingCameraInput.SetCameraProfile(currentCarouselItem.cameraProfile, false);
         }
         else if (string.IsNullOrEmpty(currentCarouselItem.toySpriteNameB) == false)
         {
@@ -256,7 +256,7 @@ public class ToyViewer : MonoBehaviour
 
     public void OnReturnToBoxSelection()
     {
-        rotatingCameraInput.SetCameraProfile(ModelViewerInputHandler.CameraProfile.Type.ToyViewerBox);
+        rotatingCameraInput.SetCameraProfile(ModelViewerInputHandler.CameraProfile.Type.ToyViewerBox, false);
         AudioController.Play("UI_ToyBack");
 
         if (unloadPreviousAssetOnBoxClose == true)

@@ -6,6 +6,10 @@ public class VehiclePart
 	public enum Type{
 		Chassis, Hood, Weapon, Wheel
 	}
+
+	public enum Rarity{
+		Common, Rare, Epic
+	}
 		
 	public Type type;
 	public string uuid;

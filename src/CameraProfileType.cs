@@ -1,0 +1,9 @@
+// TODO: the run issue writes the behaviour
+public enum CameraProfileType
+{
+    Character,
+    GrappleFire,
+    GrapplePull,
+    GrappleSwing,
+    GrappleFall
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum CharacterUpgradeType
+{
+    Batarangs,
+    Magnet,
+    Shield
+}

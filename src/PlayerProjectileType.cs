@@ -1,0 +1,6 @@
+// TODO: the run issue writes the behaviour
+public enum PlayerProjectileType
+{
+    Batarang,
+    BatmobileMissiles
+}

@@ -1,0 +1,6 @@
+// TODO: the run issue writes the behaviour
+using UnityEngine;
+
+public class Projectile : MonoBehaviour
+{
+}

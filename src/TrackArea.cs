@@ -1,0 +1,9 @@
+// TODO: the run issue writes the behaviour
+// GoalDatabase parses goal data by these names and falls back to Batcave.
+public enum TrackArea
+{
+    Batcave,
+    Gotham,
+    RoofTops,
+    Arkham
+}

@@ -1,0 +1,5 @@
+// TODO: the run issue writes the behaviour
+public class TrackPiece
+{
+    public TrackChunk chunk;
+}

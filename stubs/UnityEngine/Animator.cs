@@ -1,0 +1,106 @@
+// Stand-in for the game engine (Unity): the Animator. It plays no animation; it keeps the current
+// state and parameters and sends the animation events the scene gave a state or trigger, after
+// their delay, as messages to its object.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        public float length;
+    }
+
+    public class Animator : Behaviour
+    {
+        [Serializable]
+        public class AnimationEvent
+        {
+            public string state;
+            public string method;
+            public float delay;
+        }
+
+        internal class Pending
+        {
+            public Animator animator;
+            public AnimationEvent evt;
+            public float remaining;
+        }
+
+        [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        [SerializeField] float m_StateLength = 1.0f;
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        public string currentState { get; private set; }
+
+        // Set by the scene: entering `state` (a trigger or a played state) sends `method` after `delay` seconds.
+        public void AddEvent(string state, string method, float delay)
+        {
+            m_Events.Add(new AnimationEvent { state = state, method = method, delay = delay });
+        }
+
+        public void SetTrigger(string name)
+        {
+            Enter(name);
+        }
+
+        public void ResetTrigger(string name)
+        {
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0.0f)
+        {
+            Enter(stateName);
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            floats[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            return floats.TryGetValue(name, out float value) ? value : 0.0f;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
+        {
+            return new AnimatorStateInfo { length = m_StateLength };
+        }
+
+        // An inactive animator ignores triggers, as the engine's does; a state with events of its
+        // own ends the events still pending from the state before it.
+        void Enter(string name)
+        {
+            if (!isActiveAndEnabled)
+                return;
+            currentState = name;
+            List<AnimationEvent> matching = m_Events.FindAll(e => e.state == name);
+            if (matching.Count == 0)
+                return;
+            Engine.animatorEvents.RemoveAll(p => p.animator == this);
+            foreach (AnimationEvent e in matching)
+                Engine.animatorEvents.Add(new Pending { animator = this, evt = e, remaining = e.delay });
+        }
+
+        internal static void RunEvents(float deltaTime)
+        {
+            foreach (Pending p in Engine.animatorEvents.ToArray())
+            {
+                if (p.animator.isDestroyed || !p.animator.gameObject.IsLive)
+                {
+                    Engine.animatorEvents.Remove(p);
+                    continue;
+                }
+                if (!p.animator.enabled)
+                    continue;
+                p.remaining -= deltaTime;
+                if (p.remaining > 0.0f)
+                    continue;
+                Engine.animatorEvents.Remove(p);
+                p.animator.gameObject.SendMessage(p.evt.method, null, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+}
