@@ -185,8 +185,9 @@ public static partial class Scene
         loc.localisedTextCSV = DataFile("Localisation.tsv");
         loc.videoCategoryURL = DataUrl("VideoText.tsv");
 
-        Make<CharacterDatabase>("CharacterDatabase", systems).databaseCSV = DataFile("Characters.csv");
-        systems.transform.Find("CharacterDatabase").GetComponent<CharacterDatabase>().biographyURL = DataUrl("Biographies.tsv");
+        CharacterDatabase characters = Make<CharacterDatabase>("CharacterDatabase", systems);
+        characters.databaseCSV = DataFile("Characters.csv");
+        characters.biographyURL = DataUrl("Biographies.tsv");
         Make<VehiclePartDatabase>("VehiclePartDatabase", systems).databaseCSV = DataFile("VehicleParts.csv");
         bossDatabase = Make<BossDatabase>("BossDatabase", systems);
         goalDatabase = Make<GoalDatabase>("GoalDatabase", systems);
@@ -340,6 +341,8 @@ public static partial class Scene
             LocLabel(titleScreen.gameObject, button + "Button", button.ToUpperInvariant());
         titleScreen.pushNotificationIcon_Builder = Obj("BuilderNotification", titleScreen.gameObject);
         titleScreen.pushNotificationIcon_Store = Obj("StoreNotification", titleScreen.gameObject);
+        LocLabel(titleScreen.pushNotificationIcon_Builder, "Badge", "NEW");
+        LocLabel(titleScreen.pushNotificationIcon_Store, "Badge", "NEW");
         Fill(titleScreen);
     }
 

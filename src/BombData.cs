@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// One bomb of a BossJoker volley, from its target marker through launch and landing.
-/// </summary>
+// One bomb of a BossJoker volley, from its target marker through launch and landing.
 public class BombData
 {
     public GameObject target;

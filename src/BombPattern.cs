@@ -7,9 +7,7 @@ public class BombPattern
     public List<BombLocation> locations;
 }
 
-/// <summary>
-/// A bomb target: a lane index into the boss's lane offsets, and a distance from the boss's z.
-/// </summary>
+// A bomb target: a lane index into the boss's lane offsets and a distance added to the boss's z.
 [System.Serializable]
 public class BombLocation
 {

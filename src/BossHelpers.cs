@@ -1,26 +1,21 @@
 using UnityEngine;
 
-/// <summary>
-/// Projectile arcs launched at a fixed elevation angle under constant gravity.
-/// </summary>
+// Arcs launched at a fixed elevation angle under constant gravity.
 public static class BossHelpers
 {
-    /// <summary>
-    /// Sets dirXZ to the horizontal direction from start to end, and speed to the launch speed at
-    /// which the arc from start comes down at end's height over that horizontal distance.
-    /// </summary>
+    // dirXZ: the horizontal direction from start to end; speed: the launch speed whose arc comes
+    // down to end's height over that horizontal distance.
     public static void InitialiseParabola(Vector3 start, Vector3 end, ref Vector3 dirXZ, ref float speed, float angleDegrees, float gravity)
     {
         Vector3 horizontal = new Vector3(end.x - start.x, 0.0f, end.z - start.z);
         float distance = horizontal.magnitude;
-        float height = end.y - start.y;
         float angle = angleDegrees * Mathf.Deg2Rad;
         float cos = Mathf.Cos(angle);
 
-        dirXZ = Vector3.Normalize(horizontal);
+        dirXZ = horizontal.normalized;
 
         // From height = d tan(a) - g d^2 / (2 v^2 cos^2(a)), solved for v.
-        speed = Mathf.Sqrt(gravity * distance * distance / (2.0f * cos * cos * (distance * Mathf.Tan(angle) - height)));
+        speed = Mathf.Sqrt(gravity * distance * distance / (2.0f * cos * cos * (distance * Mathf.Tan(angle) - (end.y - start.y))));
     }
 
     public static Vector3 SolveParabola(Vector3 start, Vector3 dirXZ, float speed, float angleDegrees, float gravity, float time)

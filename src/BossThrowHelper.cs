@@ -1,8 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// One object BossPenguin has thrown and is flying along its arc.
-/// </summary>
+// One object BossPenguin has thrown, flying along its arc.
 public class BossThrowHelper
 {
     public Vector3 launchPosition;

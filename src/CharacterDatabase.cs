@@ -64,10 +64,8 @@ public class CharacterDatabase : MonoBehaviour
         return rows;
     }
 
-    /// <summary>
-    /// Called every frame; parses the biographies once their download has finished without error.
-    /// After the download ends, with or without error, it does nothing.
-    /// </summary>
+    // Called every frame; parses the biographies once their download has finished without error.
+    // After the download ends, with or without error, it does nothing.
     public static void ParseURLDatabaseContents()
     {
         if (instance == null || instance.biographyDownload == null || !instance.biographyDownload.isDone)
@@ -77,10 +75,7 @@ public class CharacterDatabase : MonoBehaviour
         instance.biographyDownload = null;
 
         if (!string.IsNullOrEmpty(www.error))
-        {
-            Debug.Log("[CharacterDatabase] could not download biographies: " + www.error);
             return;
-        }
 
         // columns (tab-separated): identifier, name, bio, rating description, rating value, fact
         foreach (string[] values in SplitLines(www.text, '\t'))
