@@ -758,6 +758,9 @@ public class GoalDatabase : MonoBehaviour
 	{
 		foreach (GoalData goal in goalDataOrdered)
 		{
+			if (goal.completed)
+				continue;
+
 			if (goal.type == Type.Purchase)
 			{
 				int total = PlayerSaveData.TotalPurchases();

@@ -40,8 +40,10 @@ public class ContentTests
             Scene.PrefsFile = prefs;
             Scene.Start();
             TestScene.Run("key I", "key I", "key I", "call TitleScreen LaunchCostumeSelect", "frames 10", "swipe right", "frames 30", "call CostumeSelect PurchaseCostume");
+            int coins = Coins();
 
             Scene.Start();
+            Assert.Equal(coins, Coins());
             TestScene.Run("call TitleScreen LaunchCostumeSelect", "frames 10");
             Assert.True(PlayerSaveData.IsCharacterUnlocked(CharacterDatabase.GetCharacterData("hero_arctic")));
             Assert.Contains("CostumeSelect(Clone)/Name: Arctic Suit", TestScene.Show());
