@@ -281,6 +281,7 @@ public static partial class Scene
         character.animator = prefab.AddComponent<Animator>();
         Mesh("Mesh", prefab);
         Mesh("Cape", prefab);
+        Anim(prefab, "Death", "OnDeathAnimationComplete");
         prefab.AddComponent<PlayerAnimationEvents>();
         prefab.AddComponent<PlayAudio>();
         return prefab;

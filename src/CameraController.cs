@@ -1,11 +1,8 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
 public class CameraController : MonoBehaviour
 {
-    /// <summary>
-    /// The pose and lens a controller computes; CameraManager puts it onto the camera.
-    /// </summary>
+    // The pose and lens a controller computes; CameraManager puts it onto the camera.
     public class CameraTransform
     {
         public Vector3 position;
@@ -16,16 +13,19 @@ public class CameraController : MonoBehaviour
 
         public Vector3 right
         {
-            get { return Vector3.zero; }
+            get { return Vector3.Normalize(Vector3.Cross(Vector3.up, forward)); }
         }
 
         public Vector3 up
         {
-            get { return Vector3.zero; }
+            get { return Vector3.Cross(forward, right); }
         }
 
         public void RotateAround(Vector3 point, Vector3 axis, float degrees)
         {
+            Quaternion rotation = Quaternion.AngleAxis(degrees, axis);
+            position = point + rotation * (position - point);
+            forward = rotation * forward;
         }
     }
 

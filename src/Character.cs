@@ -1,4 +1,3 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
 public class Character : MonoBehaviour

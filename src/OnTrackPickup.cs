@@ -1,6 +1,6 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
+// Collected when the player passes it in its lane.
 public class OnTrackPickup : TrackObject
 {
     // GoalDatabase parses goal data by these names and falls back to Stud.
@@ -9,5 +9,17 @@ public class OnTrackPickup : TrackObject
         Stud,
         Vehicle,
         Shield
+    }
+
+    public PickupType type;
+
+    public override void OnPlayerMoved(Player player, float from, float to)
+    {
+        float laneX = player.endlessRunner.track.LaneX((int)player.lane);
+        if (Reached(from, to) && Mathf.Abs(transform.localPosition.x - laneX) < 0.5f)
+        {
+            gameObject.SetActive(false);
+            player.CollectPickup(type);
+        }
     }
 }

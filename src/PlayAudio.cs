@@ -1,6 +1,10 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
+// Lets the character's animation events play sounds (footsteps, swooshes).
 public class PlayAudio : MonoBehaviour
 {
+    public void Play(string audioID)
+    {
+        AudioController.Play(audioID);
+    }
 }

@@ -1,6 +1,10 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
+// Receives the character's animation events for the player that carries it.
 public class PlayerAnimationEvents : MonoBehaviour
 {
+    public void OnDeathAnimationComplete()
+    {
+        GetComponentInParent<Player>().endlessRunner.EndPlayerDeathSequence();
+    }
 }

@@ -1,6 +1,7 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
+// Base of the player's power-ups. While active, a power-up scales the run speed and its flags say
+// which moves the player may make.
 public class PowerUp : MonoBehaviour
 {
     [System.Flags]
@@ -13,18 +14,21 @@ public class PowerUp : MonoBehaviour
     }
 
     public bool isActive;
-    public float speedMultiplier;
+    public float speedMultiplier = 1.0f;
     public PowerUpType type;
-    public Flags flags;
+    public Flags flags = Flags.CanJump | Flags.CanSlide | Flags.CanChangeLanes;
 
     public virtual void Begin()
     {
+        isActive = true;
     }
 
     public virtual void End()
     {
+        isActive = false;
     }
 
+    // Asked of every active power-up before another one starts.
     public virtual bool CanActivate(PowerUpType type)
     {
         return true;

@@ -1,4 +1,3 @@
-// TODO: the run issue writes the behaviour
 // GoalDatabase parses goal data by these names and falls back to Batcave.
 public enum TrackArea
 {

@@ -1,4 +1,3 @@
-// TODO: the run issue writes the behaviour
 // GameEndlessRunner compares against its second-loop start, so every Round2_* value follows every
 // first-loop value.
 public enum TrackChunkDifficulty

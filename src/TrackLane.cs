@@ -1,4 +1,3 @@
-// TODO: the run issue writes the behaviour
 // Lane index 0 lies at +laneWidth, 1 at the centre and 2 at -laneWidth.
 public enum TrackLane
 {

@@ -1,6 +1,6 @@
-// TODO: the run issue writes the behaviour
 using UnityEngine;
 
+// Spans every lane; passing it tells the active power-ups.
 public class TriggerVolume : TrackObject
 {
     public enum Type
@@ -16,4 +16,18 @@ public class TriggerVolume : TrackObject
     }
 
     public Type type;
+
+    public override void OnPlayerMoved(Player player, float from, float to)
+    {
+        if (Reached(from, to))
+        {
+            foreach (PowerUp powerUp in player.GetComponents<PowerUp>())
+            {
+                if (powerUp.isActive)
+                {
+                    powerUp.OnTriggerVolumeEnter(this);
+                }
+            }
+        }
+    }
 }
