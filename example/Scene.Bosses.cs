@@ -81,9 +81,9 @@ public static partial class Scene
         for (int i = 1; i <= 6; i++)
             joker.balloons.Add(new BalloonData { meshNode = Mesh("Balloon" + i, prefab), pfxParentNode = Obj("BalloonPFX" + i, prefab), pfxPrefab = pop });
 
-        // Three bombs a volley; distances are ahead of Joker's z.
+        // Three bombs a volley in two lanes, one lane left free; distances add to Joker's z.
         joker.bombPatterns = new List<BombPattern>();
-        foreach (int[] lanes in new[] { new[] { 0, 1, 2 }, new[] { 2, 1, 0 }, new[] { 1, 0, 2 } })
+        foreach (int[] lanes in new[] { new[] { 0, 1, 0 }, new[] { 2, 1, 2 }, new[] { 0, 2, 0 } })
         {
             var pattern = new BombPattern { locations = new List<BombLocation>() };
             for (int i = 0; i < 3; i++)
@@ -126,12 +126,12 @@ public static partial class Scene
         BossPenguinMinion minion = minionPrefab.AddComponent<BossPenguinMinion>();
         minion.artContainer = Mesh("Art", minionPrefab);
         minion.animator = minionPrefab.AddComponent<Animator>();
-        minion.presentInLane = new bool[3];
-        minion.distanceInLane = new float[3];
-        minion.health = 1;
         minion.damagePFXPrefab = BossAsset("MinionDamage", true);
         minion.destructionPFXPrefab = BossAsset("MinionDestruction", true);
         penguin.minionPrefab = minionPrefab;
+        // A stud, as the run's kits hold them.
+        penguin.coinPrefab = BossAsset("PenguinCoin");
+        penguin.coinPrefab.AddComponent<OnTrackPickup>().type = OnTrackPickup.PickupType.Stud;
 
         penguin.nextDifficulty = TrackChunkDifficulty.Arkham_Intro;
         penguin.nextDifficulty2 = TrackChunkDifficulty.Arkham_Intro;

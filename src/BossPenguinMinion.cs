@@ -46,7 +46,11 @@ public class BossPenguinMinion : OnTrackPlatform
 
 		currentHealth = health;
 
-		presentInLane[targetLane] = true;
+		// A minion from the pool may still be marked in the lane of its last throw.
+		for (int i = 0; i < presentInLane.Length; ++i)
+		{
+			presentInLane[i] = i == targetLane;
+		}
 	}
 
 	public override void Update()

@@ -537,7 +537,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)))
                         continue;
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
                         continue;
@@ -560,7 +560,7 @@ namespace UnityEngine
                 return t.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(t.GetGenericArguments()[0]);
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t))
                 return false;
-            return t.IsSerializable;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static void CopyFields(object source, object target, Type type, Dictionary<Object, Object> map)
