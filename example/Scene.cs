@@ -413,12 +413,8 @@ public static partial class Scene
 
     static void BuildGoalDisplays()
     {
-        GameObject goal = Prefab("GoalDisplay");
-        Fill(Anim(goal).gameObject.AddComponent<HUDGoalDisplay>());
-        Resources.Register("UI/GoalDisplay", goal);
-
         GameObject complete = Obj("GoalComplete", UI, false);
-        goalDatabase.goalDisplayPrefab = goal;
+        goalDatabase.goalDisplayPrefab = HUDGoalRow();
         goalDatabase.goalDisplayHolder = complete;
         goalDatabase.goalCompleteAnimator = Anim(complete, "Out", "DisablePopup");
         complete.AddComponent<HUDBossIntroAnimationResponder>();

@@ -3,30 +3,15 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The boss fights: one test a job through the scene the start builds, then the rules they rest on.
 // The player's eyes: the bomb targets on the track, and the minions (a retreating one has turned).
 public class BossTests
 {
-    static GameEndlessRunner Runner
-    {
-        get { return UnityEngine.Object.FindObjectsOfType<GameEndlessRunner>(true)[0]; }
-    }
-
     static Player Player
     {
         get { return Runner.player; }
-    }
-
-    static void RunUntil(Func<bool> done, Action step = null)
-    {
-        for (int i = 0; i < 3000 && !done(); i++)
-        {
-            if (step != null)
-                step();
-            TestScene.Run("frames 1");
-        }
-        Assert.True(done());
     }
 
     // A run with the tutorial seen, skipped to the boss; returns once his intro has frozen the track.

@@ -83,7 +83,7 @@ public class ContentTests
     {
         TestScene.Start();
         TestScene.Run("key I", "call TitleScreen LaunchStore", "frames 10", "call CharacterUpgrade#2 UpgradeButtonPressed", "frames 1");
-        Assert.Contains("complete_description: Make 1 purchases from the store.", TestScene.Show());
+        Assert.Contains("GoalComplete/GoalRow(Clone)/Description: Make 1 purchases from the store.", TestScene.Show());
         Assert.True(Goal("goal_02").completed);
         Assert.Equal(1000 - 200 + 200, Coins());
     }

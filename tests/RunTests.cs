@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // The run: one job each through the scene the start builds, then the rules the run rests on.
 // The first kits of a run: "Run" (studs in the centre from 4 m, vehicle pickups on the left at 16,
@@ -9,11 +10,6 @@ using Xunit;
 // 50 m), "Grapple" (prompt from 87 to 102 m), "Mixed" (jumps in the centre and right at 128 m).
 public class RunTests
 {
-    static GameEndlessRunner Runner
-    {
-        get { return UnityEngine.Object.FindObjectsOfType<GameEndlessRunner>(true)[0]; }
-    }
-
     static Player Player
     {
         get { return Runner.player; }
@@ -27,13 +23,6 @@ public class RunTests
             TestScene.Run("key T", "call TitleScreen LaunchGame", "tap");
         else
             TestScene.Run("call TitleScreen LaunchGame");
-    }
-
-    static void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 3000 && !done(); i++)
-            TestScene.Run("frames 1");
-        Assert.True(done());
     }
 
     static void RunTo(float metres)

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 // Starts the scene the program builds, with an in-memory save, a fixed locale and seed, and
 // keeps what the game logs.
@@ -32,5 +34,22 @@ public static class TestScene
     public static bool Logged(string text)
     {
         return Log.Any(line => line.Contains(text));
+    }
+
+    public static GameEndlessRunner Runner
+    {
+        get { return UnityEngine.Object.FindObjectsOfType<GameEndlessRunner>(true)[0]; }
+    }
+
+    // Steps frames (doing `step` before each) until `done`, for at most 100 s of game time.
+    public static void RunUntil(Func<bool> done, Action step = null)
+    {
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            if (step != null)
+                step();
+            Run("frames 1");
+        }
+        Xunit.Assert.True(done());
     }
 }
