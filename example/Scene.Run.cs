@@ -378,12 +378,14 @@ public static partial class Scene
         tutorialScreens.djModeOverlay.gameObject.AddComponent<TutorialScreenAnimationResponder>().tutorials = tutorialScreens;
     }
 
-    // An overlay that hides itself when its out animation ends.
+    // An overlay that hides itself when its out animation ends; its entry state is hidden.
     static Animator TutorialOverlay(string name, string text, string outState, string outMethod = "DisablePopup")
     {
         GameObject overlay = Obj(name, tutorialScreens.gameObject, false);
         Label(overlay, "Text", text);
         overlay.AddComponent<HUDBossIntroAnimationResponder>();
-        return Anim(overlay, outState, outMethod);
+        Animator animator = Anim(overlay, outState, outMethod);
+        animator.AddEvent(Animator.EntryState, "DisablePopup", 0.0f);
+        return animator;
     }
 }

@@ -32,6 +32,8 @@ namespace UnityEngine
         [SerializeField] float m_StateLength = 1.0f;
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
+        public const string EntryState = "Entry";
+
         public string currentState { get; private set; }
 
         // Set by the scene: entering `state` (a trigger or a played state) sends `method` after `delay` seconds.
@@ -69,6 +71,12 @@ namespace UnityEngine
             return new AnimatorStateInfo { length = m_StateLength };
         }
 
+        // Switched on again, an animator starts over in its entry state, which any trigger leaves.
+        void OnEnable()
+        {
+            Enter(EntryState);
+        }
+
         // An inactive animator ignores triggers, as the engine's does; a state with events of its
         // own ends the events still pending from the state before it.
         void Enter(string name)
@@ -76,6 +84,7 @@ namespace UnityEngine
             if (!isActiveAndEnabled)
                 return;
             currentState = name;
+            Engine.animatorEvents.RemoveAll(p => p.animator == this && p.evt.state == EntryState);
             List<AnimationEvent> matching = m_Events.FindAll(e => e.state == name);
             if (matching.Count == 0)
                 return;
