@@ -46,11 +46,7 @@ public class BossPenguinMinion : OnTrackPlatform
 
 		currentHealth = health;
 
-		// A minion from the pool may still be marked in the lane of its last throw.
-		for (int i = 0; i < presentInLane.Length; ++i)
-		{
-			presentInLane[i] = i == targetLane;
-		}
+		presentInLane[targetLane] = true;
 	}
 
 	public override void Update()

@@ -24,6 +24,11 @@ public class TrackObjectPool : MonoBehaviour
     {
         TrackObject trackObject = instance.source.Get(prefab).GetComponent<TrackObject>();
         trackObject.pooledFrom = prefab;
+
+        // A reused platform comes back present in the lanes of its prefab, as a new one would.
+        OnTrackPlatform platform = trackObject as OnTrackPlatform;
+        if (platform != null)
+            prefab.GetComponent<OnTrackPlatform>().presentInLane.CopyTo(platform.presentInLane, 0);
         return trackObject;
     }
 
