@@ -67,6 +67,7 @@ public class GameEndlessRunner : MonoBehaviour
         AudioController.SetCategoryVolume("SFX", PlayerSaveData.IsSFXMuted() == false ? 1.0f : 0.0f);
         AudioController.SetCategoryVolume("VO", PlayerSaveData.IsSFXMuted() == false ? 1.0f : 0.0f);
         AudioController.SetCategoryVolume("Pickups", PlayerSaveData.IsSFXMuted() == false ? 1.0f : 0.0f);
+        AudioController.SetCategoryVolume("UI", PlayerSaveData.IsSFXMuted() == false ? 1.0f : 0.0f);
 
         // Voice-over is muted for any language other than English, overriding the SFX setting.
         if (LocManager.Instance.CurrentLanguage != LocManager.Languages.English)
@@ -234,6 +235,7 @@ public class GameEndlessRunner : MonoBehaviour
         }
         else
         {
+            GoalDatabase.EndRound(player);
             eor.Launch(player, OnEORRestart, OnEORQuit);
         }
     }
@@ -314,8 +316,8 @@ public class GameEndlessRunner : MonoBehaviour
 
 
             // Stays set until the next area transition reports the defeat and its elapsed time to
-            // goals. It is also set by the reset in LaunchGame whenever a boss was still alive.
-            didDefeatBoss = true;
+            // goals. The silent reset in LaunchGame clears it.
+            didDefeatBoss = displayInUI;
             player.EnableVehicleActivation();
         }
     }

@@ -110,6 +110,18 @@ public class GoalDatabase : MonoBehaviour
 
 	public static void EndRound (Player player)
 	{
+		foreach (GoalData data in instance.currentGoals)
+		{
+			if (data.completed)
+				continue;
+
+			if (data.type == Type.DistanceTotal)
+			{
+				int newTotal = IncrementIntValue(data, (int)player.totalDistance);
+				if (newTotal >= data.intValue)
+					CompleteGoal(data);
+			}
+		}
 	}
 
 	/// <summary>
@@ -240,14 +252,14 @@ public class GoalDatabase : MonoBehaviour
 			if (data.completed)
 				continue;
 
-			// For DestroyBossFast, intValue is compared with the time in seconds and also used
-			// below as the count target for the increment.
+			// For DestroyBossFast, intValue is the time limit in seconds; one win within it
+			// completes the goal.
 			if ((data.type == Type.DestroyBoss && data.bossType == type) ||
 				(data.type == Type.DestroyBossFast && data.bossType == type && time <= data.intValue) ||
 				(data.type == Type.DestroyBossUnharmed && data.bossType == type && playerHits == 0))
 			{
 				int newTotal = IncrementIntValue(data, 1);
-				if (newTotal >= data.intValue)
+				if (newTotal >= data.intValue || data.type == Type.DestroyBossFast)
 					CompleteGoal(data);
 			}
 		}
@@ -599,9 +611,9 @@ public class GoalDatabase : MonoBehaviour
 				continue;
 			}
 
-			// pickupType is set only for CollectPickup. Other pickup goals keep the enum's default
-			// value.
-			if (goal.type == Type.CollectPickup)
+			// pickupType is set only for pickup goals. An any-power-up goal keeps the enum's
+			// default value.
+			if (goal.type == Type.CollectPickup || goal.type == Type.CollectPickupSingleRun)
 			{
 				if (values[2] == "any_powerup")
 				{

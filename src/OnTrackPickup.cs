@@ -3,9 +3,11 @@ using UnityEngine;
 // Collected when the player passes it in its lane.
 public class OnTrackPickup : TrackObject
 {
-    // GoalDatabase parses goal data by these names and falls back to Stud.
+    // GoalDatabase parses goal data by these names and falls back to Stud. No pickup carries
+    // PowerUp, the default of an any-power-up goal.
     public enum PickupType
     {
+        PowerUp,
         Stud,
         Vehicle,
         Shield

@@ -190,6 +190,10 @@ public class VideoDatabase : MonoBehaviour
                 {
                     return -1;
                 }
+                if (video1 == featured)
+                {
+                    return 1;
+                }
 
                 bool zero0 = (video0.toySkuNumber == "0");
                 bool zero1 = (video1.toySkuNumber == "0");

@@ -170,6 +170,20 @@ public class BossTests
     // ------------------------------------------------------------------ rules
 
     [Fact]
+    public void ABossRemovedByANewRunIsNotReportedDefeatedAtTheNextArea()
+    {
+        // "Defeat Joker" is current.
+        TestScene.Start();
+        for (int i = 1; i <= 6; i++)
+            GoalDatabase.CompleteGoal(UnityEngine.Object.FindObjectOfType<GoalDatabase>().goalData["goal_0" + i], false);
+        Fight<BossJoker>("Joker");
+        TestScene.Run("frames 10", "call GameEndlessRunner OnPause", "call PauseMenu RestartButtonPressed", "tap", "call DebugMenu SkipToArea_Gotham");
+        RunUntil(() => TestScene.Logged("re-init track Gotham_Intro"));
+        TestScene.Run("frames 30");
+        Assert.False(TestScene.Logged("complete: DestroyBoss"));
+    }
+
+    [Fact]
     public void BombsAndThrowsLeaveTheirLaunchPointAndComeDownOnTheirTarget()
     {
         TestScene.Start();

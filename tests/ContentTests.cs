@@ -231,4 +231,27 @@ public class ContentTests
         Assert.True(PlayerSaveData.IsCharacterUnlocked(CharacterDatabase.GetCharacterData("hero_disco")));
         Assert.Equal(250, Coins());
     }
+
+    [Fact]
+    public void PickupAndFastBossGoalsCountOnlyWhatTheyAskFor()
+    {
+        // Goals 8 (any power-up), 11 (studs in a single run) and 18 (Joker within 60 s) are current.
+        TestScene.Start();
+        for (int i = 1; i <= 17; i++)
+            if (i != 8 && i != 11)
+                GoalDatabase.CompleteGoal(Goal("goal_" + i.ToString("00")), false);
+        GoalDatabase.BeginRound();
+
+        GoalDatabase.PickupCollected(OnTrackPickup.PickupType.Stud, 1, new[] { 0, 250, 0, 0 });
+        Assert.Equal(0, PlayerPrefs.GetInt("goal_goal_08_int_value"));
+        Assert.True(Goal("goal_11").completed);
+        GoalDatabase.PickupCollected(OnTrackPickup.PickupType.Shield, 1, new int[4]);
+        Assert.Equal(1, PlayerPrefs.GetInt("goal_goal_08_int_value"));
+        Assert.Equal("Collect 5 PowerUp pickups.", GoalDatabase.BuildGoalDescription(Goal("goal_08")));
+
+        GoalDatabase.BossDefeated(BossDatabase.Type.Joker, 70.0f, 0);
+        Assert.False(Goal("goal_18").completed);
+        GoalDatabase.BossDefeated(BossDatabase.Type.Joker, 25.0f, 0);
+        Assert.True(Goal("goal_18").completed);
+    }
 }

@@ -162,6 +162,20 @@ public class MenuTests
     }
 
     [Fact]
+    public void UISoundsStayMutedWithSFXAfterARestart()
+    {
+        string prefs = Path.GetTempFileName();
+        TestScene.Start();
+        Scene.PrefsFile = prefs;
+        Scene.Start();
+        TestScene.Run("call TitleScreen LaunchSettings", "call SettingsMenu ToggleSFX");
+        TestScene.Log.Clear();
+        Scene.Start();
+        Assert.True(TestScene.Logged("[Audio] SetCategoryVolume UI 0"));
+        File.Delete(prefs);
+    }
+
+    [Fact]
     public void MovieMenuBiographiesVideosAndLinks()
     {
         TestScene.Start();
@@ -174,13 +188,14 @@ public class MenuTests
         Assert.Contains("PopupMovies/Message", TestScene.Show());
         TestScene.Run("call MovieMenu MoviesPopupOKPressed", "frames 10");
         Assert.Equal(4, Program.Find("Rows").transform.childCount);
-        TestScene.Run("call VideoMenu OnVideoPressed 1", "frames 20");
+        // The featured video is first.
+        TestScene.Run("call VideoMenu OnVideoPressed 0", "frames 20");
         Assert.True(TestScene.Logged("[Handheld] PlayFullScreenMovie videos/trailer1.mp4"));
         Assert.Contains("PopupGeneric/body: 100 Studs!", TestScene.Show());
-        Assert.Contains("Video1/Watched: WATCHED", TestScene.Show());
+        Assert.Contains("Video0/Watched: WATCHED", TestScene.Show());
         Assert.Equal(100, Coins());
 
-        TestScene.Run("offline", "call VideoMenu OnVideoPressed 0", "online");
+        TestScene.Run("offline", "call VideoMenu OnVideoPressed 1", "online");
         Assert.Contains("PopupInternet", Screens());
         TestScene.Run("call VideoMenu OnBackButtonPressed", "frames 10", "call MovieMenu LaunchVideoMenu", "frames 10");
         Assert.StartsWith("Screens: VideoMenu", Screens());

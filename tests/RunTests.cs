@@ -326,6 +326,21 @@ public class RunTests
         Assert.Equal(0, Engine.ExceptionCount);
     }
 
+    [Fact]
+    public void TheRoundsDistanceCountsTowardsTotalDistanceGoalsAtItsEnd()
+    {
+        Launch();
+        for (int i = 1; i <= 14; i++)
+            GoalDatabase.CompleteGoal(UnityEngine.Object.FindObjectOfType<GoalDatabase>().goalData["goal_" + i.ToString("00")], false);
+        TestScene.Run("call GameEndlessRunner OnPause", "call PauseMenu RestartButtonPressed", "tap");
+        PlayerPrefs.SetInt("goal_goal_15_int_value", 9980);
+        Die();
+        PlayDJ();
+        RunUntil(() => Screens().Contains("EOR"));
+        Assert.Equal(10010, PlayerPrefs.GetInt("goal_goal_15_int_value"));
+        Assert.True(TestScene.Logged("[GoalDatabase] complete: DistanceTotal True"));
+    }
+
     // ------------------------------------------------------------------ rules
 
     [Fact]
