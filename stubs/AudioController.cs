@@ -35,11 +35,6 @@ public static class AudioController
         return categoryVolumes.TryGetValue(category, out float volume) ? volume : 1.0f;
     }
 
-    public static bool IsPlaying(string audioID)
-    {
-        return playing.Contains(audioID);
-    }
-
     public static void Play(string audioID)
     {
         playing.Add(audioID);

@@ -47,10 +47,6 @@ namespace UnityEngine
             Enter(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-        }
-
         public void Play(string stateName, int layer = -1, float normalizedTime = 0.0f)
         {
             Enter(stateName);
@@ -59,11 +55,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0.0f;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)

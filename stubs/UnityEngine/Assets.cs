@@ -65,11 +65,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0.0f)
-        {
-            return values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return values.TryGetValue(key, out string v) ? v : defaultValue;
@@ -286,12 +281,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh;
-
-        public Mesh sharedMesh
-        {
-            get { return mesh; }
-            set { mesh = value; }
-        }
     }
 
     // Drawn as a unit cube: its bounds are the object's position and scale.
@@ -339,7 +328,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public Color color = Color.white;
-        public float intensity = 1.0f;
     }
 
     public class Camera : Behaviour

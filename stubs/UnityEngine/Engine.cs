@@ -112,7 +112,6 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.Advance(deltaTime);
-            Input.BeginFrame();
 
             foreach (Behaviour b in behaviours.ToArray())
             {
@@ -277,15 +276,6 @@ namespace UnityEngine
             if (!co.done)
                 coroutines.Add(co);
             return co;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines.Where(c => c.owner == owner).ToArray())
-            {
-                co.done = true;
-                coroutines.Remove(co);
-            }
         }
 
         static void Advance(Coroutine co)
@@ -504,7 +494,6 @@ namespace UnityEngine
             var copy = new GameObject(source.name);
             copy.activeSelfValue = source.activeSelfValue;
             copy.layer = source.layer;
-            copy.tag = source.tag;
             if (source.transform is RectTransform)
                 copy.transform.ReplaceWith(new RectTransform());
             map[source] = copy;

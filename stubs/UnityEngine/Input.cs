@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
 
-        // Set by the start: a key or mouse button held from the next frame on, and the touches of the next frame.
+        // Set by the start: a key or mouse button held from the next frame on.
         public static void SetKey(KeyCode key, bool down)
         {
             if (down)
@@ -50,12 +50,6 @@ namespace UnityEngine
             mousePosition = position;
         }
 
-        public static void SetTouches(params Touch[] touches)
-        {
-            currentTouches = touches;
-        }
-
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !heldBefore.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && heldBefore.Contains(key); }
         public static bool GetMouseButton(int button) { return mouseHeld[button]; }
@@ -75,10 +69,6 @@ namespace UnityEngine
         public static Touch GetTouch(int index)
         {
             return currentTouches[index];
-        }
-
-        internal static void BeginFrame()
-        {
         }
 
         internal static void EndFrame()
@@ -102,27 +92,20 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale = 1.0f;
 
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
-            frameCount++;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0.0f;
-            frameCount = 0;
+            deltaTime = time = realtimeSinceStartup = 0.0f;
             timeScale = 1.0f;
         }
     }

@@ -297,18 +297,15 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
         public static float Sin(float f) => MathF.Sin(f);
         public static float Tan(float f) => MathF.Tan(f);
         public static float Cos(float f) => MathF.Cos(f);
         public static float Acos(float f) => MathF.Acos(f);
-        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Round(float f) => MathF.Round(f);
         public static int RoundToInt(float f) => (int)MathF.Round(f);
-        public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Min(float a, float b) => a < b ? a : b;
@@ -324,9 +321,6 @@ namespace UnityEngine
 
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
 
         public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
     }
@@ -485,8 +479,6 @@ namespace UnityEngine
             get => m_Direction;
             set => m_Direction = value.normalized;
         }
-
-        public Vector3 GetPoint(float distance) => origin + m_Direction * distance;
     }
 
     [Serializable]
@@ -574,34 +566,6 @@ namespace UnityEngine
 
         public int length => m_Keys.Length;
 
-        public int AddKey(float time, float value)
-        {
-            int index = 0;
-            while (index < m_Keys.Length && m_Keys[index].time < time)
-            {
-                index++;
-            }
-            if (index < m_Keys.Length && m_Keys[index].time == time)
-            {
-                return -1;
-            }
-            Keyframe[] grown = new Keyframe[m_Keys.Length + 1];
-            Array.Copy(m_Keys, 0, grown, 0, index);
-            Array.Copy(m_Keys, index, grown, index + 1, m_Keys.Length - index);
-            grown[index] = new Keyframe(time, value);
-
-            // Smooth tangent: slope between the neighbours; flat at either end.
-            if (index > 0 && index < m_Keys.Length)
-            {
-                Keyframe prev = grown[index - 1], next = grown[index + 1];
-                float slope = (next.value - prev.value) / (next.time - prev.time);
-                grown[index].inTangent = slope;
-                grown[index].outTangent = slope;
-            }
-            m_Keys = grown;
-            return index;
-        }
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;
@@ -658,8 +622,5 @@ namespace UnityEngine
             }
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            Linear(timeStart, value, timeEnd, value);
     }
 }
