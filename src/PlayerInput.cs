@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// Turns a drag into a swipe and a short press into a tap (arrow keys and space do the same), then
-// hands them to the tutorial while it runs, else to the movement, the grapple prompt or the throw.
+// Turns a drag into a swipe and a short press into a tap, then hands them to the tutorial while it
+// runs, else to the movement, the grapple prompt or the throw.
 public class PlayerInput : MonoBehaviour
 {
     public enum SwipeDirection
@@ -30,12 +30,6 @@ public class PlayerInput : MonoBehaviour
     {
         if (!player.alive || player.isPaused || player.IsUsingPowerUp(PowerUpType.AreaTransition))
             return;
-
-        if (Input.GetKeyDown(KeyCode.UpArrow)) Swipe(SwipeDirection.Up);
-        if (Input.GetKeyDown(KeyCode.DownArrow)) Swipe(SwipeDirection.Down);
-        if (Input.GetKeyDown(KeyCode.LeftArrow)) Swipe(SwipeDirection.Left);
-        if (Input.GetKeyDown(KeyCode.RightArrow)) Swipe(SwipeDirection.Right);
-        if (Input.GetKeyDown(KeyCode.Space)) Tap(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f));
 
         if (InputUtil.StartInputInWorld())
         {

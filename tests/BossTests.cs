@@ -72,7 +72,7 @@ public class BossTests
         else if (!shoot || UnityEngine.Object.FindObjectsOfType<Projectile>().Length > 0)
             return;
         else if (Runner.currentBoss.GetComponent<BossInterface>().CanBeAttacked(lane) || (target != null && Lane(target) == lane))
-            TestScene.Run("key Space");
+            TestScene.Run("tap");
         else if (target != null && Player.movement.position.x == Runner.track.LaneX(lane))
             MoveTo(Lane(target));
     }
@@ -103,8 +103,11 @@ public class BossTests
         float[] bar = { 0.66f, 0.33f, 0.0f };
         for (int hit = 0; hit < 3; hit++)
         {
-            RunUntil(() => joker.CanBeAttacked((int)Player.lane), () => { DodgeBombs(); lanes.Add(LaneAt(joker.transform.position.x)); });
-            TestScene.Run("key Space", "frames 10");
+            // A tap throws as the finger lifts, a frame after it lands: wait until he has been open
+            // to a hit two frames running.
+            int still = 0;
+            RunUntil(() => (still = joker.CanBeAttacked((int)Player.lane) ? still + 1 : 0) > 1, () => { DodgeBombs(); lanes.Add(LaneAt(joker.transform.position.x)); });
+            TestScene.Run("tap", "frames 10");
             Assert.Equal(bar[hit], Bar());
         }
         Assert.True(TestScene.Log.Count(l => l.Contains("Joker_Explo")) >= 9);
