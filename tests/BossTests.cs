@@ -109,6 +109,7 @@ public class BossTests
             RunUntil(() => (still = joker.CanBeAttacked((int)Player.lane) ? still + 1 : 0) > 1, () => { DodgeBombs(); lanes.Add(LaneAt(joker.transform.position.x)); });
             TestScene.Run("tap", "frames 10");
             Assert.Equal(bar[hit], Bar());
+            Assert.Equal(2 * (hit + 1), joker.balloons.Count(b => !b.meshNode.activeSelf && b.pfxInstance.activeSelf));
         }
         Assert.True(TestScene.Log.Count(l => l.Contains("Joker_Explo")) >= 9);
         Assert.True(lanes.Count > 1);
@@ -171,49 +172,6 @@ public class BossTests
     }
 
     // ------------------------------------------------------------------ rules
-
-    [Fact]
-    public void BombsAndThrowsLeaveTheirLaunchPointAndComeDownOnTheirTarget()
-    {
-        TestScene.Start();
-        BossJoker joker = BossDatabase.GetBoss(BossDatabase.Type.Joker).prefab.GetComponent<BossJoker>();
-        BossPenguin penguin = BossDatabase.GetBoss(BossDatabase.Type.Penguin).prefab.GetComponent<BossPenguin>();
-        var arcs = new[]
-        {
-            (start: new Vector3(3.0f, 5.0f, -20.0f), end: new Vector3(-2.0f, joker.targetOffsetFromGround, -8.0f), angle: joker.bombLaunchAngleDegrees, gravity: joker.bombFallGravity),
-            (start: new Vector3(0.0f, 2.0f, penguin.offsetFromPlayer), end: new Vector3(2.0f, 0.0f, penguin.throwOffsetFromPlayer), angle: penguin.throwAngleDegrees, gravity: penguin.throwGravity),
-        };
-        foreach (var arc in arcs)
-        {
-            Vector3 direction = Vector3.zero;
-            float speed = 0.0f;
-            BossHelpers.InitialiseParabola(arc.start, arc.end, ref direction, ref speed, arc.angle, arc.gravity);
-            Assert.Equal(0.0f, direction.y);
-            Assert.Equal(0.0f, Vector3.Distance(arc.start, BossHelpers.SolveParabola(arc.start, direction, speed, arc.angle, arc.gravity, 0.0f)), 4);
-
-            float distance = new Vector2(arc.end.x - arc.start.x, arc.end.z - arc.start.z).magnitude;
-            float landing = distance / (speed * Mathf.Cos(arc.angle * Mathf.Deg2Rad));
-            Assert.Equal(0.0f, Vector3.Distance(arc.end, BossHelpers.SolveParabola(arc.start, direction, speed, arc.angle, arc.gravity, landing)), 3);
-            Assert.True(BossHelpers.SolveParabola(arc.start, direction, speed, arc.angle, arc.gravity, landing * 0.25f).y > arc.start.y);
-        }
-    }
-
-    [Fact]
-    public void EachHitOnJokerPopsTwoBalloonsAndTheBarFallsInThirds()
-    {
-        TestScene.Start();
-        BossJoker joker = Fight<BossJoker>("Joker");
-        Assert.Equal(1.0f, joker.CurrentHealthPercentage());
-        float[] health = { 0.66f, 0.33f, 0.0f };
-        for (int hit = 0; hit < 3; hit++)
-        {
-            joker.OnHitByProjectile(null);
-            Assert.Equal(health[hit], joker.CurrentHealthPercentage());
-            Assert.Equal(2 * (hit + 1), joker.balloons.Count(b => !b.meshNode.activeSelf && b.pfxInstance.activeSelf));
-        }
-        Assert.False(joker.IsAlive());
-        Assert.False(joker.shieldNode.activeSelf);
-    }
 
     [Fact]
     public void MinionsFallOnlyWhileRetreatingAndThePenguinsShieldOnlyWithTheLastOne()

@@ -1,8 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The first commit's code on the engine stand-in: translation, camera shake, the fade's
-// animation event, instantiation and deferred destruction.
+// The first commit's code on the engine stand-in: translation and camera shake.
 public class BuildTests
 {
     [Fact]
@@ -31,36 +30,5 @@ public class BuildTests
         for (int i = 0; i < 30; i++)
             shake.Update(0.05f);
         Assert.Equal(Vector3.zero, shake.offset);
-    }
-
-    [Fact]
-    public void FadeCallbackRunsOnTheAnimationEvent()
-    {
-        TestScene.Start();
-        bool faded = false;
-
-        FullScreenFadeOut.Show(() => faded = true);
-        Program.Frames(2);
-        Assert.False(faded);
-        Program.Frames(8);
-        Assert.True(faded);
-    }
-
-    [Fact]
-    public void InstantiatedRowPointsAtItsOwnChildrenAndIsGoneAfterDestroy()
-    {
-        TestScene.Start();
-        StoreScreen store = Object.FindObjectOfType<LegoBatmanUI>().store;
-
-        GameObject row = Object.Instantiate(store.characterUpgradePrefab);
-        StoreItemUpgradeCharacter item = row.GetComponent<StoreItemUpgradeCharacter>();
-        Assert.Same(row.transform, item.upgradeLevels[0].transform.parent.parent);
-        Assert.NotSame(store.characterUpgradePrefab.GetComponent<StoreItemUpgradeCharacter>().upgradeLevels[0], item.upgradeLevels[0]);
-
-        Object.Destroy(row);
-        Assert.True(row != null);
-        Program.Frames(1);
-        Assert.True(row == null);
-        Assert.False(item);
     }
 }

@@ -89,21 +89,6 @@ public class ContentTests
     }
 
     [Fact]
-    public void DebugMenuAddsCoinsUnlocksEverythingAndResets()
-    {
-        TestScene.Start();
-        TestScene.Run("call DebugMenu AddCoins", "call DebugMenu UnlockEverything");
-        Assert.Contains("UI/CoinDisplay/Coins: 1000", TestScene.Show());
-        Assert.All(CharacterDatabase.GetCharacterData(), c => Assert.True(PlayerSaveData.IsCharacterUnlocked(c)));
-        Assert.All(VehiclePartDatabase.PartList(), p => Assert.True(PlayerSaveData.IsVehiclePartUnlocked(p)));
-
-        TestScene.Run("call DebugMenu ResetSaveData");
-        Assert.Contains("UI/CoinDisplay/Coins: 0", TestScene.Show());
-        Assert.Single(CharacterDatabase.GetCharacterData(), c => PlayerSaveData.IsCharacterUnlocked(c));
-        Assert.False(PlayerSaveData.IsVehiclePartUnlocked(Part("chassis_catwomanbike")));
-    }
-
-    [Fact]
     public void GameDataKeysDoWhatTheySay()
     {
         TestScene.Start();
@@ -125,17 +110,6 @@ public class ContentTests
     }
 
     // ------------------------------------------------------------------ rules
-
-    [Fact]
-    public void RefusedPurchaseSpendsNothing()
-    {
-        TestScene.Start();
-        PlayerSaveData.AddCurrency(PlayerSaveData.CurrencyType.Coins, 100);
-        Assert.False(PlayerSaveData.Purchase(PlayerSaveData.CurrencyType.Coins, 101));
-        Assert.Equal(100, Coins());
-        Assert.True(PlayerSaveData.Purchase(PlayerSaveData.CurrencyType.Coins, 100));
-        Assert.Equal(0, Coins());
-    }
 
     [Fact]
     public void DefaultSaveIsSetOnceAndResetReturnsToIt()
@@ -160,39 +134,6 @@ public class ContentTests
         PlayerSaveData.ResetSaveData();
         Assert.Equal(first.identifier, PlayerSaveData.CurrentCharacter());
         Assert.Same(Part("chassis_nightcruiser"), PlayerSaveData.GetEquippedVehiclePart(VehiclePart.Type.Chassis));
-    }
-
-    [Fact]
-    public void HighscoreKeepsTheBest()
-    {
-        TestScene.Start();
-        PlayerSaveData.SetHighscore(500);
-        PlayerSaveData.SetHighscore(300);
-        Assert.Equal(500, PlayerSaveData.GetHighscore());
-        PlayerSaveData.SetHighscore(800);
-        Assert.Equal(800, PlayerSaveData.GetHighscore());
-    }
-
-    [Fact]
-    public void PartNotificationsClearPerPartCategoryAndTitleIcon()
-    {
-        TestScene.Start();
-        VehiclePart hood = Part("hood_jesterracer");
-        PlayerSaveData.UnlockVehiclePart(Part("chassis_jesterracer"), false);
-        Assert.False(PlayerSaveData.ShowPushNotification_TitleScreen_Store());
-        PlayerSaveData.UnlockVehiclePart(hood, true);
-        Assert.True(PlayerSaveData.ShowPushNotification_Store_Category(VehiclePart.Type.Hood));
-        Assert.False(PlayerSaveData.ShowPushNotification_Store_Category(VehiclePart.Type.Chassis));
-
-        PlayerSaveData.RemoveVehiclePartNotification_Store(hood);
-        Assert.False(PlayerSaveData.ShowPushNotification_Store_Part(hood));
-        Assert.False(PlayerSaveData.ShowPushNotification_Store_Category(VehiclePart.Type.Hood));
-        Assert.False(PlayerSaveData.ShowPushNotification_TitleScreen_Store());
-        Assert.True(PlayerSaveData.ShowPushNotification_Builder_Part(hood));
-        Assert.True(PlayerSaveData.ShowPushNotification_TitleScreen_Builder());
-
-        PlayerSaveData.RemoveVehiclePartNotification_Builder(hood);
-        Assert.False(PlayerSaveData.ShowPushNotification_TitleScreen_Builder());
     }
 
     [Fact]

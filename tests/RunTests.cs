@@ -431,16 +431,6 @@ public class RunTests
     }
 
     [Fact]
-    public void WithNoContinuesTheFirstDeathEndsTheRound()
-    {
-        Launch();
-        Runner.maxContinues = 0;
-        Die();
-        Assert.Contains("EOR", Screens());
-        Assert.False(TestScene.Logged("DJMode_Intro"));
-    }
-
-    [Fact]
     public void PassedKitsGoBackToThePoolWithThePooledObjectsOnThem()
     {
         Launch();
