@@ -161,9 +161,7 @@ public class BossTests
         RunUntil(() => TestScene.Show().StartsWith("Screens: DJMode"));
         Assert.Equal(Vector3.one * 100000.0f, joker.transform.position);
 
-        TestScene.Run("call DJMode DismissTutorial", "frames 58");
-        foreach (string key in new[] { "RightArrow", "DownArrow", "LeftArrow", null, "LeftArrow", "DownArrow", "RightArrow" })
-            TestScene.Run(key == null ? new[] { "frames 15" } : new[] { "key " + key, "frames 13" });
+        PlayDJ(AllNotes);
         RunUntil(() => Runner.currentBoss != null && joker == null);
         Assert.Contains("HUD/JokerIntro/Label: JOKER", TestScene.Show());
         Assert.Equal(1.0f, Runner.currentBoss.GetComponent<BossInterface>().CurrentHealthPercentage());

@@ -2,15 +2,11 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 // Save data and content: the jobs through the scene the start builds, then the rules they rest on.
 public class ContentTests
 {
-    static int Coins()
-    {
-        return PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins);
-    }
-
     static GoalDatabase.GoalData Goal(string guid)
     {
         return Object.FindObjectOfType<GoalDatabase>().goalData[guid];

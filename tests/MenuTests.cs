@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestScene;
 
 // The menu screens: one job each through the scene the start builds, then the rules they rest on.
 public class MenuTests
@@ -10,16 +11,6 @@ public class MenuTests
     static T Find<T>(string path) where T : Component
     {
         return Program.Find(path).GetComponent<T>();
-    }
-
-    static string Screens()
-    {
-        return TestScene.Show().Split('\n')[0];
-    }
-
-    static int Coins()
-    {
-        return PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins);
     }
 
     static Vector3 ViewerCamera()

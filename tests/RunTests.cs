@@ -35,11 +35,6 @@ public class RunTests
         return TestScene.Show().Contains(text);
     }
 
-    static string Screens()
-    {
-        return TestScene.Show().Split('\n')[0];
-    }
-
     static int Count(string text)
     {
         return TestScene.Log.Count(line => line.Contains(text));
@@ -50,22 +45,6 @@ public class RunTests
         RunUntil(() => !Player.alive);
         RunUntil(() => Screens().Contains("DJMode") || Screens().Contains("EOR"));
     }
-
-    // DJ mode's easy track from its tutorial: notes on beats 0-2 and 4-6, a beat every 15 frames
-    // from frame 60. A null key lets a beat pass.
-    static void PlayDJ(params string[] keys)
-    {
-        TestScene.Run("call DJMode DismissTutorial", "frames 58");
-        foreach (string key in keys)
-        {
-            if (key == null)
-                TestScene.Run("frames 15");
-            else
-                TestScene.Run("key " + key, "frames 13");
-        }
-    }
-
-    static readonly string[] AllNotes = { "RightArrow", "DownArrow", "LeftArrow", null, "LeftArrow", "DownArrow", "RightArrow" };
 
     [Fact]
     public void RunFromCostumeSelectMovesLanesJumpsSlidesAndTheCameraFollows()
@@ -295,7 +274,7 @@ public class RunTests
         Assert.Contains("PopupNeedCoins", Screens());
         TestScene.Run("call PopupNeedCoins Hide", "frames 10", "key I", "call EORGoalRow#3 OnSkipButtonPressed");
         Assert.True(TestScene.Logged("[GoalDatabase] complete: AvoidObstacleJump False"));
-        Assert.Equal(1005 - 75, PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins));
+        Assert.Equal(1005 - 75, Coins());
 
         TestScene.Run("call EOR OnMiniGoalsTapToContinue");
         Assert.Contains("EOR/RewardName: Jester Racer Hood", TestScene.Show());

@@ -36,10 +36,37 @@ public static class TestScene
         return Log.Any(line => line.Contains(text));
     }
 
+    // The first line of `show`: the active screens and popups.
+    public static string Screens()
+    {
+        return Show().Split('\n')[0];
+    }
+
+    public static int Coins()
+    {
+        return PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins);
+    }
+
     public static GameEndlessRunner Runner
     {
         get { return UnityEngine.Object.FindObjectsOfType<GameEndlessRunner>(true)[0]; }
     }
+
+    // DJ mode's easy track from its tutorial: notes on beats 0-2 and 4-6, a beat every 15 frames
+    // from frame 60. A null key lets a beat pass.
+    public static void PlayDJ(params string[] keys)
+    {
+        Run("call DJMode DismissTutorial", "frames 58");
+        foreach (string key in keys)
+        {
+            if (key == null)
+                Run("frames 15");
+            else
+                Run("key " + key, "frames 13");
+        }
+    }
+
+    public static readonly string[] AllNotes = { "RightArrow", "DownArrow", "LeftArrow", null, "LeftArrow", "DownArrow", "RightArrow" };
 
     // Steps frames (doing `step` before each) until `done`, for at most 100 s of game time.
     public static void RunUntil(Func<bool> done, Action step = null)
