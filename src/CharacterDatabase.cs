@@ -46,7 +46,7 @@ public class CharacterDatabase : MonoBehaviour
     }
 
     // Skips empty and '#' comment lines; every field is trimmed.
-    private static List<string[]> SplitLines(string text, char separator)
+    public static List<string[]> SplitLines(string text, char separator)
     {
         List<string[]> rows = new List<string[]>();
         foreach (string line in text.Split('\n'))

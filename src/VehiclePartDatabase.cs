@@ -18,15 +18,8 @@ public class VehiclePartDatabase : MonoBehaviour
         // columns: type, uuid, prefab location, display name, rarity, stars, set index, health,
         // speed, swag, damage
         parts = new List<VehiclePart>();
-        foreach (string line in databaseCSV.text.Split('\n'))
+        foreach (string[] values in CharacterDatabase.SplitLines(databaseCSV.text, ','))
         {
-            string[] values = line.Trim().Split(',');
-            for (int a = 0; a < values.Length; a++)
-                values[a] = values[a].Trim();
-
-            if (string.IsNullOrEmpty(values[0]) || values[0][0] == '#')
-                continue;
-
             VehiclePart part = new VehiclePart();
             part.type = (VehiclePart.Type)System.Enum.Parse(typeof(VehiclePart.Type), values[0], true);
             part.uuid = values[1];
