@@ -141,7 +141,7 @@ public class Builder : MonoBehaviour
         FullScreenFadeOut.Hide(null);
     }
 
-    // Leaves a character model standing still: its animators and particle systems are removed.
+    // Leaves a character model standing still: its animators are removed.
     public static void KillAnimations(GameObject o)
     {
         foreach (Animator animator in o.GetComponentsInChildren<Animator>(true))
@@ -150,6 +150,7 @@ public class Builder : MonoBehaviour
         }
     }
 
+    // A character model's particle systems are removed.
     public static void KillPFX(GameObject o)
     {
         foreach (ParticleSystem particleSystem in o.GetComponentsInChildren<ParticleSystem>(true))

@@ -205,8 +205,9 @@ public class DJModeTrack : MonoBehaviour
 
         Bounds noteBounds;
         UnityUtil.CalculateBoundingBox(notes[lane][barIndex].gameObject, out noteBounds);
-        // Scales the note's extents about its centre by the expansion factor to make taps more lenient.
-        noteBounds = new Bounds(noteBounds.center, 2.0f * noteBoundingBoxExpansion * noteBounds.extents);
+        // Scales the note's extents by the expansion factor to make taps more lenient.
+        noteBounds = new Bounds(noteBounds.center,
+            2.0f * noteBoundingBoxExpansion * noteBounds.extents);
         Bounds buttonBounds = mode.paths[lane].buttonBoundingBox;
 
         // A hit needs the expanded note to overlap the button along z only.
