@@ -186,15 +186,15 @@ public static partial class Scene
         string[][] toys =
         {
             // name, display name, sku, model, sprite A, sprite B
-            new[] { "NightCruiser", "Night Cruiser", "70900", "NightCruiser", "", "" },
-            new[] { "JesterRacer", "Jester Racer", "70901", "", "JesterRacer", "" },
-            new[] { "ArcticWaddler", "Arctic Waddler", "70902", "", "ArcticWaddlerFront", "ArcticWaddlerBack" },
+            new[] { "NightCruiser", "Night Cruiser", "1001", "NightCruiser", "", "" },
+            new[] { "JesterRacer", "Jester Racer", "1002", "", "JesterRacer", "" },
+            new[] { "ArcticWaddler", "Arctic Waddler", "1003", "", "ArcticWaddlerFront", "ArcticWaddlerBack" },
         };
         foreach (string[] toy in toys)
         {
             ToyViewerCarouselItem item = Make<ToyViewerCarouselItem>(toy[0], carousel);
             item.displayName = toy[1];
-            item.displayUniverse = "Gotham City";
+            item.displayUniverse = "City";
             item.displayType = "Vehicle";
             item.skuNumber = toy[2];
             item.toyPrefabName = toy[3];
