@@ -51,7 +51,9 @@ public static partial class Scene
         costume.stars = Stars(Obj("Stars", screen), 5);
         costume.playButton = LocLabel(screen, "PlayButton", "PLAY").gameObject;
         costume.buyNode = Obj("BuyNode", screen, false);
-        Anim(costume.buyNode);
+        // Its unlock animation ends with it hidden; its idle shows it (and ends a pending unlock).
+        Anim(costume.buyNode).AddEvent("Unlock", costume.buyNode, false, AnimationTime);
+        costume.buyNode.GetComponent<Animator>().AddEvent("Idle", costume.buyNode, true, 0.0f);
         LocLabel(costume.buyNode, "BuyButton", "BUY");
         costume.buyButtonCostDisplay = Label(costume.buyNode, "Cost", "");
         LocLabel(screen, "StoreButton", "STORE");

@@ -1,6 +1,6 @@
 // Stand-in for the game engine (Unity): the Animator. It plays no animation; it keeps the current
 // state and parameters and sends the animation events the scene gave a state or trigger, after
-// their delay, as messages to its object.
+// their delay, as messages to its object, or shows or hides the objects the scene gave it.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +19,8 @@ namespace UnityEngine
             public string state;
             public string method;
             public float delay;
+            public GameObject target;
+            public bool active;
         }
 
         internal class Pending
@@ -40,6 +42,12 @@ namespace UnityEngine
         public void AddEvent(string state, string method, float delay)
         {
             m_Events.Add(new AnimationEvent { state = state, method = method, delay = delay });
+        }
+
+        // Set by the scene: entering `state` shows or hides `target` after `delay` seconds.
+        public void AddEvent(string state, GameObject target, bool active, float delay)
+        {
+            m_Events.Add(new AnimationEvent { state = state, target = target, active = active, delay = delay });
         }
 
         public void SetTrigger(string name)
@@ -108,7 +116,10 @@ namespace UnityEngine
                 if (p.remaining > 0.0f)
                     continue;
                 Engine.animatorEvents.Remove(p);
-                p.animator.gameObject.SendMessage(p.evt.method, null, SendMessageOptions.DontRequireReceiver);
+                if (p.evt.method == null)
+                    p.evt.target.SetActive(p.evt.active);
+                else
+                    p.animator.gameObject.SendMessage(p.evt.method, null, SendMessageOptions.DontRequireReceiver);
             }
         }
     }
