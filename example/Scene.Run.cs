@@ -260,8 +260,12 @@ public static partial class Scene
         hud.vehicleIconsAnimator = Anim(hud.vehicleIconsGroup);
         hud.vehicleProjectilesCountText = Label(hud.vehicleIconsGroup, "Count", "");
 
-        hud.goalListAnimator = Anim(Obj("Goals", root));
-        hud.goalList = hud.goalListAnimator.gameObject;
+        // The goal list's animator sits beside the list it shows ("In") and hides ("Out"), so that
+        // an "In" still reaches it while the list is hidden.
+        hud.goalList = Obj("Goals", root);
+        hud.goalListAnimator = Anim(Obj("GoalsAnimator", root));
+        hud.goalListAnimator.AddEvent("In", hud.goalList, true, 0.0f);
+        hud.goalListAnimator.AddEvent("Out", hud.goalList, false, AnimationTime);
         hud.goalDisplayPrefab = HUDGoalRow();
         // The run starts at half speed while the goals show and reaches full speed in 3 s.
         hud.initialGoalDisplayTrackTimeScale = AnimationCurve.Linear(0, 0.5f, 3, 1);
