@@ -228,7 +228,9 @@ public static partial class Scene
         viewer.modelName = Label(info, "Name", "");
         viewer.modelSkuNumber = Label(info, "Sku", "");
         viewer.modelSkuNumber2 = Label(info, "Sku2", "");
-        viewer.moreInfoHeader = Label(Obj("MoreInfo", screen), "Header", "");
+        GameObject moreInfo = Obj("MoreInfo", screen, false);
+        viewer.moreInfoHeader = Label(moreInfo, "Header", "");
+        screen.AddComponent<MoreInfoButtons>().popup = moreInfo;
         viewer.model2DSingleImageParentNode = Obj("Image2D", screen, false);
         viewer.model2DSingleImageSpriteHolder = Make<Image>("Image", viewer.model2DSingleImageParentNode);
         viewer.model2DDoubleImageParentNode = Obj("Images2D", screen, false);
@@ -247,5 +249,21 @@ public static partial class Scene
         LocLabel(viewer.agePopUp, "CloseButton", "BACK");
         Fill(viewer);
         Resources.Register("UI/ToyViewer", screen);
+    }
+}
+
+// The toy viewer's more-info buttons: beside their message to the viewer, they show and hide its popup.
+public class MoreInfoButtons : MonoBehaviour
+{
+    public GameObject popup;
+
+    void MoreInfoPopupTriggered()
+    {
+        popup.SetActive(true);
+    }
+
+    void MoreInfoPopupClosed()
+    {
+        popup.SetActive(false);
     }
 }
