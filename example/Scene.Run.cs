@@ -350,7 +350,10 @@ public static partial class Scene
         Fill(djMode);
 
         GameObject background = Prefab("DJModeBackground");
-        Fill(background.AddComponent<DJModeBackground>());
+        // The camera moves DJ mode plays, with their lengths.
+        DJModeBackground backdrop = Fill(background.AddComponent<DJModeBackground>());
+        backdrop.cameraAnimator.SetLength("Orbit", 4.0f);
+        backdrop.cameraAnimator.SetLength("Zoom", 2.5f);
         background.SetActive(false);
         Resources.Register("UI/DJModeBackground", background);
     }

@@ -32,6 +32,8 @@ namespace UnityEngine
 
         [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
         [SerializeField] float m_StateLength = 1.0f;
+        [SerializeField] List<string> m_LengthStates = new List<string>();
+        [SerializeField] List<float> m_Lengths = new List<float>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public const string EntryState = "Entry";
@@ -48,6 +50,13 @@ namespace UnityEngine
         public void AddEvent(string state, GameObject target, bool active, float delay)
         {
             m_Events.Add(new AnimationEvent { state = state, target = target, active = active, delay = delay });
+        }
+
+        // Set by the scene: the length in seconds of `state`'s animation (other states last 1 s).
+        public void SetLength(string state, float length)
+        {
+            m_LengthStates.Add(state);
+            m_Lengths.Add(length);
         }
 
         public void SetTrigger(string name)
@@ -76,7 +85,8 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
-            return new AnimatorStateInfo { length = m_StateLength };
+            int i = m_LengthStates.IndexOf(currentState);
+            return new AnimatorStateInfo { length = i < 0 ? m_StateLength : m_Lengths[i] };
         }
 
         // Switched on again, an animator starts over in its entry state, which any trigger leaves.
