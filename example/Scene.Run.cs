@@ -260,10 +260,11 @@ public static partial class Scene
         hud.vehicleIconsAnimator = Anim(hud.vehicleIconsGroup);
         hud.vehicleProjectilesCountText = Label(hud.vehicleIconsGroup, "Count", "");
 
-        // The goal list's animator sits beside the list it shows ("In") and hides ("Out"), so that
-        // an "In" still reaches it while the list is hidden.
+        // The goal list's animator sits beside the list it shows ("In") and hides ("Out", and its
+        // entry state), so that an "In" still reaches it while the list is hidden.
         hud.goalList = Obj("Goals", root);
         hud.goalListAnimator = Anim(Obj("GoalsAnimator", root));
+        hud.goalListAnimator.AddEvent(Animator.EntryState, hud.goalList, false, 0.0f);
         hud.goalListAnimator.AddEvent("In", hud.goalList, true, 0.0f);
         hud.goalListAnimator.AddEvent("Out", hud.goalList, false, AnimationTime);
         hud.goalDisplayPrefab = HUDGoalRow();
