@@ -197,7 +197,8 @@ public static class Program
         return path;
     }
 
-    // The screen as text: the active screens and popups, then each active text with its path.
+    // The screen as text: the active screens and popups, then each active text with its path,
+    // then what isn't text: the run, the toy viewer's model or images and the bars' fills.
     public static void Show()
     {
         Console.Write(ShowText());
@@ -216,6 +217,31 @@ public static class Program
                     sb.Append(PathOf(text.gameObject)).Append(": ").Append(text.text.Replace("\n", " | ")).Append('\n');
             }
         }
+        GameEndlessRunner runner = UnityEngine.Object.FindObjectOfType<GameEndlessRunner>();
+        if (runner != null && runner.player != null)
+        {
+            Vector3 at = runner.player.movement.position;
+            sb.Append(FormattableString.Invariant($"Player: lane {runner.player.lane}, height {at.y:0.##}, distance {runner.player.totalDistance:0.#}\n"));
+            sb.Append("Camera: ").Append(runner.followCamera.transform.position).Append('\n');
+            if (runner.currentBoss != null)
+                sb.Append($"Boss: {runner.currentBossType}, lane {(TrackLane)Mathf.RoundToInt(1.0f - (runner.currentBoss.transform.position.x + at.x) / runner.track.laneWidth)}\n");
+        }
+        ToyViewer viewer = UnityEngine.Object.FindObjectOfType<ToyViewer>();
+        if (viewer != null)
+        {
+            Image[] images = { viewer.model2DSingleImageSpriteHolder, viewer.model2DDoubleImageSpriteHolderA, viewer.model2DDoubleImageSpriteHolderB };
+            string shown = string.Join(", ", Children(viewer.modelHolder).Select(o => o.name)
+                .Concat(images.Where(i => i.gameObject.activeInHierarchy && i.sprite != null).Select(i => i.sprite.name)));
+            if (shown.Length > 0)
+                sb.Append("Toy: ").Append(shown).Append('\n');
+        }
+        HUD hud = UnityEngine.Object.FindObjectOfType<HUD>();
+        IEnumerable<GameObject> bars = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<HUDGoalDisplay>()).Select(d => d.incomplete_progressBar);
+        if (hud != null)
+            bars = new[] { hud.bossProgressBarFillNode, hud.vehicleChargeFillA }.Concat(bars);
+        string fills = string.Join(", ", bars.Where(b => b.activeInHierarchy).Select(b => FormattableString.Invariant($"{b.transform.parent.name} {b.transform.localScale.x:0.##}")));
+        if (fills.Length > 0)
+            sb.Append("Bars: ").Append(fills).Append('\n');
         return sb.ToString();
     }
 }
