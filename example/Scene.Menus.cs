@@ -51,7 +51,9 @@ public static partial class Scene
         costume.stars = Stars(Obj("Stars", screen), 5);
         costume.playButton = LocLabel(screen, "PlayButton", "PLAY").gameObject;
         costume.buyNode = Obj("BuyNode", screen, false);
-        Anim(costume.buyNode);
+        // Its unlock animation ends with it hidden; its idle shows it (and ends a pending unlock).
+        Anim(costume.buyNode).AddEvent("Unlock", costume.buyNode, false, AnimationTime);
+        costume.buyNode.GetComponent<Animator>().AddEvent("Idle", costume.buyNode, true, 0.0f);
         LocLabel(costume.buyNode, "BuyButton", "BUY");
         costume.buyButtonCostDisplay = Label(costume.buyNode, "Cost", "");
         LocLabel(screen, "StoreButton", "STORE");
@@ -226,7 +228,9 @@ public static partial class Scene
         viewer.modelName = Label(info, "Name", "");
         viewer.modelSkuNumber = Label(info, "Sku", "");
         viewer.modelSkuNumber2 = Label(info, "Sku2", "");
-        viewer.moreInfoHeader = Label(Obj("MoreInfo", screen), "Header", "");
+        GameObject moreInfo = Obj("MoreInfo", screen, false);
+        viewer.moreInfoHeader = Label(moreInfo, "Header", "");
+        screen.AddComponent<MoreInfoButtons>().popup = moreInfo;
         viewer.model2DSingleImageParentNode = Obj("Image2D", screen, false);
         viewer.model2DSingleImageSpriteHolder = Make<Image>("Image", viewer.model2DSingleImageParentNode);
         viewer.model2DDoubleImageParentNode = Obj("Images2D", screen, false);
@@ -245,5 +249,21 @@ public static partial class Scene
         LocLabel(viewer.agePopUp, "CloseButton", "BACK");
         Fill(viewer);
         Resources.Register("UI/ToyViewer", screen);
+    }
+}
+
+// The toy viewer's more-info buttons: beside their message to the viewer, they show and hide its popup.
+public class MoreInfoButtons : MonoBehaviour
+{
+    public GameObject popup;
+
+    void MoreInfoPopupTriggered()
+    {
+        popup.SetActive(true);
+    }
+
+    void MoreInfoPopupClosed()
+    {
+        popup.SetActive(false);
     }
 }

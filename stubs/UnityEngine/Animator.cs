@@ -1,6 +1,6 @@
 // Stand-in for the game engine (Unity): the Animator. It plays no animation; it keeps the current
 // state and parameters and sends the animation events the scene gave a state or trigger, after
-// their delay, as messages to its object.
+// their delay, as messages to its object, or shows or hides the objects the scene gave it.
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +19,8 @@ namespace UnityEngine
             public string state;
             public string method;
             public float delay;
+            public GameObject target;
+            public bool active;
         }
 
         internal class Pending
@@ -30,6 +32,8 @@ namespace UnityEngine
 
         [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
         [SerializeField] float m_StateLength = 1.0f;
+        [SerializeField] List<string> m_LengthStates = new List<string>();
+        [SerializeField] List<float> m_Lengths = new List<float>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public const string EntryState = "Entry";
@@ -40,6 +44,19 @@ namespace UnityEngine
         public void AddEvent(string state, string method, float delay)
         {
             m_Events.Add(new AnimationEvent { state = state, method = method, delay = delay });
+        }
+
+        // Set by the scene: entering `state` shows or hides `target` after `delay` seconds.
+        public void AddEvent(string state, GameObject target, bool active, float delay)
+        {
+            m_Events.Add(new AnimationEvent { state = state, target = target, active = active, delay = delay });
+        }
+
+        // Set by the scene: the length in seconds of `state`'s animation (other states last 1 s).
+        public void SetLength(string state, float length)
+        {
+            m_LengthStates.Add(state);
+            m_Lengths.Add(length);
         }
 
         public void SetTrigger(string name)
@@ -59,7 +76,8 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
-            return new AnimatorStateInfo { length = m_StateLength };
+            int i = m_LengthStates.IndexOf(currentState);
+            return new AnimatorStateInfo { length = i < 0 ? m_StateLength : m_Lengths[i] };
         }
 
         // Switched on again, an animator starts over in its entry state, which any trigger leaves.
@@ -99,7 +117,10 @@ namespace UnityEngine
                 if (p.remaining > 0.0f)
                     continue;
                 Engine.animatorEvents.Remove(p);
-                p.animator.gameObject.SendMessage(p.evt.method, null, SendMessageOptions.DontRequireReceiver);
+                if (p.evt.method == null)
+                    p.evt.target.SetActive(p.evt.active);
+                else
+                    p.animator.gameObject.SendMessage(p.evt.method, null, SendMessageOptions.DontRequireReceiver);
             }
         }
     }
