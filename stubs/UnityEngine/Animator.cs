@@ -1,5 +1,5 @@
 // Stand-in for the game engine (Unity): the Animator. It plays no animation; it keeps the current
-// state and parameters and sends the animation events the scene gave a state or trigger, after
+// state and sends the animation events the scene gave a state or trigger, after
 // their delay, as messages to its object, or shows or hides the objects the scene gave it.
 using System;
 using System.Collections.Generic;
@@ -31,10 +31,8 @@ namespace UnityEngine
         }
 
         [SerializeField] List<AnimationEvent> m_Events = new List<AnimationEvent>();
-        [SerializeField] float m_StateLength = 1.0f;
         [SerializeField] List<string> m_LengthStates = new List<string>();
         [SerializeField] List<float> m_Lengths = new List<float>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         public const string EntryState = "Entry";
 
@@ -71,13 +69,12 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
             int i = m_LengthStates.IndexOf(currentState);
-            return new AnimatorStateInfo { length = i < 0 ? m_StateLength : m_Lengths[i] };
+            return new AnimatorStateInfo { length = i < 0 ? 1.0f : m_Lengths[i] };
         }
 
         // Switched on again, an animator starts over in its entry state, which any trigger leaves.
