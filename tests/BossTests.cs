@@ -176,8 +176,7 @@ public class BossTests
     {
         // "Defeat Joker" is current.
         TestScene.Start();
-        for (int i = 1; i <= 6; i++)
-            GoalDatabase.CompleteGoal(UnityEngine.Object.FindObjectOfType<GoalDatabase>().goalData["goal_0" + i], false);
+        CompleteGoals(6);
         Fight<BossJoker>("Joker");
         TestScene.Run("frames 10", "call GameEndlessRunner OnPause", "call PauseMenu RestartButtonPressed", "tap", "call DebugMenu SkipToArea_Gotham");
         RunUntil(() => TestScene.Logged("re-init track Gotham_Intro"));

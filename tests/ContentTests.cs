@@ -174,9 +174,7 @@ public class ContentTests
     {
         // Goals 8 (any power-up), 11 (studs in a single run) and 18 (Joker within 60 s) are current.
         TestScene.Start();
-        for (int i = 1; i <= 17; i++)
-            if (i != 8 && i != 11)
-                GoalDatabase.CompleteGoal(Goal("goal_" + i.ToString("00")), false);
+        CompleteGoals(17, 8, 11);
         GoalDatabase.BeginRound();
 
         GoalDatabase.PickupCollected(OnTrackPickup.PickupType.Stud, 1, new[] { 0, 250, 0, 0 });

@@ -309,8 +309,7 @@ public class RunTests
     public void TheRoundsDistanceCountsTowardsTotalDistanceGoalsAtItsEnd()
     {
         Launch();
-        for (int i = 1; i <= 14; i++)
-            GoalDatabase.CompleteGoal(UnityEngine.Object.FindObjectOfType<GoalDatabase>().goalData["goal_" + i.ToString("00")], false);
+        CompleteGoals(14);
         TestScene.Run("call GameEndlessRunner OnPause", "call PauseMenu RestartButtonPressed", "tap");
         PlayerPrefs.SetInt("goal_goal_15_int_value", 9980);
         Die();

@@ -47,6 +47,15 @@ public static class TestScene
         return PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins);
     }
 
+    // Completes goals 1 to `last`, but those in `except`, without the HUD's notice.
+    public static void CompleteGoals(int last, params int[] except)
+    {
+        GoalDatabase goals = UnityEngine.Object.FindObjectOfType<GoalDatabase>();
+        for (int i = 1; i <= last; i++)
+            if (!except.Contains(i))
+                GoalDatabase.CompleteGoal(goals.goalData["goal_" + i.ToString("00")], false);
+    }
+
     public static GameEndlessRunner Runner
     {
         get { return UnityEngine.Object.FindObjectsOfType<GameEndlessRunner>(true)[0]; }
