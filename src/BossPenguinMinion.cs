@@ -216,6 +216,7 @@ public class BossPenguinMinion : OnTrackPlatform
 			return true;
 		}
 
+		currentHealth -= damage;
 		return base.OnHitByProjectile(damage);
 	}
 

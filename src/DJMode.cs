@@ -235,7 +235,7 @@ public class DJMode : MonoBehaviour
             paths[i].noteContainerParent.DestroyAllChildren(false);
         }
 
-        Destroy(currentTrack);
+        Destroy(currentTrack.gameObject);
     }
 
     public void Update()

@@ -141,7 +141,7 @@ public class DJModeTrack : MonoBehaviour
         float visibilityThresholdTime = initialDelay;
         if (firstInvisibleBar > 0)
         {
-            visibilityThresholdTime += (firstInvisibleBar - 1) * beatTiming;
+            visibilityThresholdTime += firstInvisibleBar * beatTiming;
         }
 
         // At most one beat is revealed per frame, so reveals lag if frame time exceeds beatTiming.
@@ -165,7 +165,7 @@ public class DJModeTrack : MonoBehaviour
 
         // A beat is judged three quarters of a beat after it is due, which leaves a tap window
         // before it counts as a miss.
-        int beatIndex = (int)Mathf.Round((trackTime - initialDelay - 0.75f * beatTiming) / beatTiming);
+        int beatIndex = Mathf.FloorToInt((trackTime - initialDelay - 0.75f * beatTiming) / beatTiming);
         if (beatIndex < 0 || beatIndex >= notes[0].Count)
             return misses;
 

@@ -176,11 +176,9 @@ public class FollowCameraController : CameraController
 		}
 	}
 
-	/// <summary>
-	/// The type is not copied, so interpolationProfile keeps its default type.
-	/// </summary>
 	private void WriteProfile(CameraProfile src, CameraProfile dest)
 	{
+		dest.type = src.type;
 		dest.distance = src.distance;
 		dest.height = src.height;
 		dest.side = src.side;

@@ -124,9 +124,10 @@ public class PowerUpTutorial : PowerUp
             case TriggerVolume.Type.Tutorial_UseProjectile:
                 // The first projectile volume starts a two-tap overlay sequence. Any later
                 // projectile volume shows only the second overlay and goes straight to waiting for
-                // the throw tap.
+                // its tap, the last before the throw tap.
                 TutorialScreens.ToggleProjectileOverlay(projectileTutorialIndex == 0, true);
                 waitingForProjectileTapToContinueA = (projectileTutorialIndex == 0);
+                waitingForProjectileTapToContinueB = (projectileTutorialIndex != 0);
                 projectileTutorialIndex++;
                 break;
 

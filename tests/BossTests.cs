@@ -189,11 +189,14 @@ public class BossTests
     {
         TestScene.Start();
         BossPenguin penguin = Fight<BossPenguin>("Penguin");
+        penguin.minionPrefab.GetComponent<BossPenguinMinion>().health = 2;
         BossPenguinMinion minion = null;
         RunUntil(() => (minion = UnityEngine.Object.FindObjectsOfType<BossPenguinMinion>().FirstOrDefault(m => m.IsAttacking())) != null, () => FacePenguin(false));
         Assert.False(minion.OnHitByProjectile(1));
         RunUntil(() => Retreating(minion), () => FacePenguin(false));
         Assert.Single(UnityEngine.Object.FindObjectsOfType<BossPenguinMinion>(), m => m.IsAttacking());
+        // A minion of two health falls to the second hit.
+        Assert.False(minion.OnHitByProjectile(1));
         Assert.True(minion.OnHitByProjectile(1));
         Assert.False(minion.artContainer.activeSelf);
         // The attack it was counted in is over, so the boss sends the next one.

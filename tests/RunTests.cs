@@ -137,6 +137,12 @@ public class RunTests
         RunUntil(() => Showing("ProjectileA/Text"));
         TestScene.Run("tap", "tap", "tap");
         Assert.True(TestScene.Logged("[Audio] Play Batarang_Throw"));
+        // A later projectile volume shows the second overlay alone: a tap hides it, the next throws.
+        TriggerVolume again = new GameObject("Again").AddComponent<TriggerVolume>();
+        again.type = TriggerVolume.Type.Tutorial_UseProjectile;
+        Player.GetComponent<PowerUpTutorial>().OnTriggerVolumeEnter(again);
+        TestScene.Run("tap", "tap");
+        Assert.Equal(2, Count("Batarang_Throw"));
         RunUntil(() => Showing("Grapple/Text"));
         Assert.True(PlayerSaveData.HasTutorialBeenDisplayed());
         TestScene.Run("tap", "tap");
@@ -416,11 +422,16 @@ public class RunTests
     {
         Launch();
         Die();
-        TestScene.Run("call DJMode DismissTutorial", "frames 59", "key RightArrow", "frames 12", "key LeftArrow");
+        // Beat 0 is due at frame 60: a tap over a quarter beat late still hits it, and is no miss.
+        TestScene.Run("call DJMode DismissTutorial", "frames 62", "key RightArrow");
+        Assert.Equal(0, Count("DJ_Fail"));
+        TestScene.Run("frames 9", "key LeftArrow");
         RunUntil(() => TestScene.Logged("DJ_Boo"));
         Assert.Equal(1, Count("DJ_Pass"));
         Assert.Equal(5, Count("DJ_Fail"));
         RunUntil(() => Screens().Contains("EOR"));
+        // The round's track went with it.
+        Assert.Null(UnityUtil.FindChild(UnityEngine.Object.FindObjectsOfType<DJMode>(true)[0].transform, "DJEasy(Clone)"));
     }
 
     [Fact]
