@@ -121,7 +121,7 @@ public static partial class Scene
         GameObject t1 = Chunk("Tutorial1", "Tutorial_SwipeUp 1 8", "jump 1 12", "Tutorial_SwipeDown 1 24", "slide 1 28");
         GameObject t2 = Chunk("Tutorial2", "Tutorial_SwipeLeft 1 8", "studs 0 12", "Tutorial_SwipeRight 0 26", "studs 1 30");
         GameObject t3 = Chunk("Tutorial3", "Tutorial_UseProjectile 1 8", "jump 1 30");
-        GameObject t4 = Chunk("Tutorial4", "Tutorial_UseGrapple 1 4", "grapple 1 30");
+        GameObject t4 = Chunk("Tutorial4", "Tutorial_UseGrapple 1 4", "grapple 1 24");
         GameObject t5 = Chunk("Tutorial5", "Tutorial_UseVehicleA 1 6", "vehicle 1 10", "vehicle 1 14", "vehicle 1 18", "Tutorial_UseVehicleB 1 26");
         GameObject a = Chunk("Run", "studs 1 4", "vehicle 0 16", "vehicle 0 20", "vehicle 0 24", "jump 1 30");
         GameObject b = Chunk("Hurdles", "shield 1 4", "slide 1 10", "studs 2 14", "jump 0 26", "vehicle 2 30");

@@ -679,10 +679,10 @@ public class BossJoker : MonoBehaviour, BossInterface
             }
             else
             {
-                // Restores visibility from the bomb's progress: a landed bomb keeps its target
-                // hidden, and the explosion shows only if it hit the player.
-                data.bombExplosion.SetActive(data.hasHitPlayer);
-                data.bomb.SetActive(!data.hasHitPlayer);
+                // Restores visibility from the bomb's progress: a bomb shows only in flight, and a
+                // landed one shows its explosion in place of its target.
+                data.bombExplosion.SetActive(data.hasHitGround);
+                data.bomb.SetActive(data.hasBeenLaunched && !data.hasHitGround);
                 data.target.SetActive(!data.hasHitGround);
             }
         }

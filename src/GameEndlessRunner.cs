@@ -406,7 +406,9 @@ public class GameEndlessRunner : MonoBehaviour
     {
         // The destination is stored first, then the speed is captured while the old difficulty is
         // still current. isLoopingDifficulties must be set after that call, because
-        // OnAreaTransitionTriggered clears it.
+        // OnAreaTransitionTriggered clears it. A cutscene already playing ignores the loop too.
+        if (isPlayingCutscene == true)
+            return;
         OnAreaTransitionTriggered(loopRestartDifficulty);
         lastDifficultySpeed = track.currentDifficulty.playerSpeed;
         isLoopingDifficulties = true;

@@ -108,6 +108,8 @@ public class PowerUpGrappleBeam : PowerUp
     {
         if (ropeInstance != null)
         {
+            Destroy(ropeMeshRenderer.sharedMaterial);                              // and the rope's own material and mesh
+            Destroy(ropeMesh);
             Destroy(ropeInstance);
             ropeInstance = null;
         }
@@ -340,10 +342,6 @@ public class PowerUpGrappleBeam : PowerUp
 
             case State.Fall:                                                       // follow the launch parabola until the character lands
                 {
-                    // The timer is added to again here, on top of the increment at the top of
-                    // Update, so the parabola is solved at twice the real elapsed time.
-                    stateTimer += Track.deltaTime;
-
                     Vector3 outPosition = BossHelpers.SolveParabola(fallLaunchPosition, fallLaunchDirectionXZ, fallLaunchSpeed, fallLaunchAngle, fallGravity, stateTimer);
 
                     // Landing is detected as the first frame where the parabola reaches height
