@@ -34,12 +34,12 @@ public class GameData : MonoBehaviour
     }
 
     /// <summary>
-    /// The key shortcuts reset the save, complete tutorials and goals, unlock content and add coins
-    /// in any build this runs in.
+    /// The key shortcuts complete tutorials and goals, unlock content and add coins in any build this
+    /// runs in; the save is reset only in a development build.
     /// </summary>
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.R))
+        if (Input.GetKeyDown(KeyCode.R) && Debug.isDebugBuild)
         {
             PlayerSaveData.ResetSaveData();
         }

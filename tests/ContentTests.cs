@@ -100,6 +100,10 @@ public class ContentTests
         Assert.All(VehiclePartDatabase.PartList(), p => Assert.True(PlayerSaveData.IsVehiclePartUnlocked(p)));
 
         TestScene.Run("key R");
+        Assert.Equal(1000, Coins());
+        Debug.isDebugBuild = true;
+        TestScene.Run("key R");
+        Debug.isDebugBuild = false;
         Assert.Equal(0, Coins());
         Assert.False(PlayerSaveData.HasTutorialBeenDisplayed());
         Assert.False(PlayerSaveData.IsVehiclePartUnlocked(Part("chassis_catwomanbike")));

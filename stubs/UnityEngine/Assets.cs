@@ -31,6 +31,8 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // A release build, like the player the start stands for.
+        public static bool isDebugBuild;
         public static void Log(object message) { Engine.Print(message == null ? "Null" : message.ToString()); }
         public static void LogWarning(object message) { Engine.Print("Warning: " + message); }
         public static void LogError(object message) { Engine.Print("Error: " + message); }
