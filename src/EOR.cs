@@ -227,6 +227,10 @@ public class EOR : MonoBehaviour
     {
         rewardName.text = LocManager.Translate(characterData.displayName, LocManager.Category.Game);
 
+        UnityUtil.DestroyAllChildren(background.rewardHolderChassis, false);
+        UnityUtil.DestroyAllChildren(background.rewardHolderHood, false);
+        UnityUtil.DestroyAllChildren(background.rewardHolderWeapon, false);
+        UnityUtil.DestroyAllChildren(background.rewardHolderWheel, false);
         UIUtil.InitialiseModel(characterData.Create(), background.rewardHolderChassis);
         UIUtil.InitialiseRarity(rewardRarity, characterData.rarity);
         UIUtil.InitialiseStarRating(rewardStars, characterData.starRating, true);

@@ -309,7 +309,7 @@ public class RunTests
     public void TheRoundsDistanceCountsTowardsTotalDistanceGoalsAtItsEnd()
     {
         Launch();
-        CompleteGoals(14);
+        CompleteGoals(14, 3);
         TestScene.Run("call GameEndlessRunner OnPause", "call PauseMenu RestartButtonPressed", "tap");
         PlayerPrefs.SetInt("goal_goal_15_int_value", 9980);
         Die();
@@ -317,6 +317,11 @@ public class RunTests
         RunUntil(() => Screens().Contains("EOR"));
         Assert.Equal(10010, PlayerPrefs.GetInt("goal_goal_15_int_value"));
         Assert.True(TestScene.Logged("[GoalDatabase] complete: DistanceTotal True"));
+
+        // The character reward after the skipped goal's part takes the part's place.
+        TestScene.Run("key I", "call EORGoalRow OnSkipButtonPressed", "call EOR OnMiniGoalsTapToContinue", "call EOR OnItemRewardTapToContinue");
+        Assert.Contains("EOR/RewardName: Disco Suit", TestScene.Show());
+        Assert.Equal(0, UnityEngine.Object.FindObjectOfType<EORBackground>().rewardHolderHood.transform.childCount);
     }
 
     // ------------------------------------------------------------------ rules
