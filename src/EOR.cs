@@ -110,7 +110,7 @@ public class EOR : MonoBehaviour
         {
             if(Input.GetKeyDown(KeyCode.Escape) && canExitWithSoftbutton)
             {
-                Exit();
+                OnReturnToTitle();
             }
         }
     }
@@ -177,6 +177,7 @@ public class EOR : MonoBehaviour
             animator.SetTrigger("Results");
             background.animator.SetTrigger("Platform");
             AudioController.Play("UI_EOR_PostPrizePlatform");
+            canExitWithSoftbutton = true;
         }
     }
 

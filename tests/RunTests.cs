@@ -285,7 +285,7 @@ public class RunTests
         Assert.Contains("StoreScreen", Screens());
         TestScene.Run("call StoreScreen OnBackButtonPressed", "frames 10");
         Assert.Contains("EOR", Screens());
-        TestScene.Run("call EOR OnReturnToTitle", "frames 10");
+        TestScene.Run("platform Android", "key Escape", "platform LinuxPlayer", "frames 10");
         Assert.StartsWith("Screens: TitleScreen", Screens());
         Assert.Equal(0, Engine.ExceptionCount);
     }
