@@ -317,7 +317,7 @@ public class GoalDatabase : MonoBehaviour
 
 			if (data.type == Type.CollectPickupSingleRun && data.collectAnyPowerup)
 			{
-				if (amount >= data.intValue)
+				if (System.Linq.Enumerable.Sum(totals) - totals[(int)OnTrackPickup.PickupType.Stud] >= data.intValue)
 					CompleteGoal(data);
 			}
 		}

@@ -192,5 +192,13 @@ public class ContentTests
         Assert.False(Goal("goal_18").completed);
         GoalDatabase.BossDefeated(BossDatabase.Type.Joker, 25.0f, 0);
         Assert.True(Goal("goal_18").completed);
+
+        // A single-run any-power-up goal of 2 counts the run's power-ups, not studs.
+        var any = new GoalDatabase.GoalData { guid = "any", type = GoalDatabase.Type.CollectPickupSingleRun, collectAnyPowerup = true, intValue = 2 };
+        GoalDatabase.CurrentGoals().Add(any);
+        GoalDatabase.PickupCollected(OnTrackPickup.PickupType.Shield, 1, new[] { 0, 9, 0, 1 });
+        Assert.False(any.completed);
+        GoalDatabase.PickupCollected(OnTrackPickup.PickupType.Vehicle, 1, new[] { 0, 9, 1, 1 });
+        Assert.True(any.completed);
     }
 }
