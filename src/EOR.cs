@@ -110,7 +110,7 @@ public class EOR : MonoBehaviour
         {
             if(Input.GetKeyDown(KeyCode.Escape) && canExitWithSoftbutton)
             {
-                Exit();
+                OnReturnToTitle();
             }
         }
     }
@@ -177,6 +177,7 @@ public class EOR : MonoBehaviour
             animator.SetTrigger("Results");
             background.animator.SetTrigger("Platform");
             AudioController.Play("UI_EOR_PostPrizePlatform");
+            canExitWithSoftbutton = true;
         }
     }
 
@@ -227,6 +228,10 @@ public class EOR : MonoBehaviour
     {
         rewardName.text = LocManager.Translate(characterData.displayName, LocManager.Category.Game);
 
+        UnityUtil.DestroyAllChildren(background.rewardHolderChassis, false);
+        UnityUtil.DestroyAllChildren(background.rewardHolderHood, false);
+        UnityUtil.DestroyAllChildren(background.rewardHolderWeapon, false);
+        UnityUtil.DestroyAllChildren(background.rewardHolderWheel, false);
         UIUtil.InitialiseModel(characterData.Create(), background.rewardHolderChassis);
         UIUtil.InitialiseRarity(rewardRarity, characterData.rarity);
         UIUtil.InitialiseStarRating(rewardStars, characterData.starRating, true);

@@ -291,7 +291,7 @@ public class RunTests
         Assert.Contains("StoreScreen", Screens());
         TestScene.Run("call StoreScreen OnBackButtonPressed", "frames 10");
         Assert.Contains("EOR", Screens());
-        TestScene.Run("call EOR OnReturnToTitle", "frames 10");
+        TestScene.Run("platform Android", "key Escape", "platform LinuxPlayer", "frames 10");
         Assert.StartsWith("Screens: TitleScreen", Screens());
         Assert.Equal(0, Engine.ExceptionCount);
     }
@@ -315,7 +315,7 @@ public class RunTests
     public void TheRoundsDistanceCountsTowardsTotalDistanceGoalsAtItsEnd()
     {
         Launch();
-        CompleteGoals(14);
+        CompleteGoals(14, 3);
         TestScene.Run("call GameEndlessRunner OnPause", "call PauseMenu RestartButtonPressed", "tap");
         PlayerPrefs.SetInt("goal_goal_15_int_value", 9980);
         Die();
@@ -323,6 +323,11 @@ public class RunTests
         RunUntil(() => Screens().Contains("EOR"));
         Assert.Equal(10010, PlayerPrefs.GetInt("goal_goal_15_int_value"));
         Assert.True(TestScene.Logged("[GoalDatabase] complete: DistanceTotal True"));
+
+        // The character reward after the skipped goal's part takes the part's place.
+        TestScene.Run("key I", "call EORGoalRow OnSkipButtonPressed", "call EOR OnMiniGoalsTapToContinue", "call EOR OnItemRewardTapToContinue");
+        Assert.Contains("EOR/RewardName: Disco Suit", TestScene.Show());
+        Assert.Equal(0, UnityEngine.Object.FindObjectOfType<EORBackground>().rewardHolderHood.transform.childCount);
     }
 
     // ------------------------------------------------------------------ rules
