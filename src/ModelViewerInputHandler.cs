@@ -185,9 +185,7 @@ public class ModelViewerInputHandler : MonoBehaviour {
 			Touch touch = Input.GetTouch(i);
 
 			if (touch.phase == TouchPhase.Began) {
-				// This tests the last mouse position rather than the touch's own position, so
-				// whether a new touch is accepted depends on initialMousePosition.
-				if (TestInputRegion(initialMousePosition)) {
+				if (TestInputRegion(touch.position)) {
 					if (touchesTracked == 0) {
 						// we're rotating
 						initialTouchPosition[0] = touch.position;
@@ -202,15 +200,22 @@ public class ModelViewerInputHandler : MonoBehaviour {
 						// we handled a touch
 						handledTouch = true;
 					}
+					else if (touchesTracked == 1) {
+						// a second finger starts the zoom, from where both fingers are now
+						initialTouchPosition[0] = GetTrackedTouch(touchIndices[0]).position;
+						initialTouchPosition[1] = touch.position;
+						touchIndices[1] = touch.fingerId;
+						touchesTracked = 2;
+						startZoom = currentZoom;
+						handledTouch = true;
+					}
 				}
 			}
 		}
 
 		// should we still be rotating?
 		if (touchesTracked == 1) {
-			// GetTouch takes an index into the current touch list, while touchIndices holds a
-			// fingerId, so the two only match while the finger ids equal their list positions.
-			Touch trackedTouch = Input.GetTouch(touchIndices[0]);
+			Touch trackedTouch = GetTrackedTouch(touchIndices[0]);
 
 			if (trackedTouch.phase == TouchPhase.Moved) {
 				// let's update the rotation
@@ -232,8 +237,8 @@ public class ModelViewerInputHandler : MonoBehaviour {
 		else if (touchesTracked == 2) {
 			// Zoom gesture must use two fingers
 
-			Touch firstTouch = Input.GetTouch(touchIndices[0]);
-			Touch secondTouch = Input.GetTouch(touchIndices[1]);
+			Touch firstTouch = GetTrackedTouch(touchIndices[0]);
+			Touch secondTouch = GetTrackedTouch(touchIndices[1]);
 
 			if (firstTouch.phase == TouchPhase.Ended || firstTouch.phase == TouchPhase.Canceled ||
 				secondTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Canceled) {
@@ -257,6 +262,19 @@ public class ModelViewerInputHandler : MonoBehaviour {
 		}
 
 		return handledTouch;
+	}
+
+	/// <summary>
+	/// touchIndices hold finger ids, not positions in the touch list; a finger no longer down
+	/// reads as canceled.
+	/// </summary>
+	private Touch GetTrackedTouch(int fingerId) {
+		for (int i = 0; i < Input.touchCount; ++i) {
+			if (Input.GetTouch(i).fingerId == fingerId) {
+				return Input.GetTouch(i);
+			}
+		}
+		return new Touch { fingerId = fingerId, phase = TouchPhase.Canceled };
 	}
 
 	private void UpdateCameraRotation(float movementX, float movementY) {

@@ -18,6 +18,13 @@ public class MenuTests
         return LegoBatmanUI.GetModelViewerRotatingCamera().transform.position;
     }
 
+    // One frame with these fingers down.
+    static void Touches(params (int id, float x, float y, TouchPhase phase)[] fingers)
+    {
+        Input.SetTouches(fingers.Select(f => new Touch { fingerId = f.id, position = new Vector2(f.x, f.y), phase = f.phase }).ToArray());
+        TestScene.Run("frames 1");
+    }
+
     [Fact]
     public void TitleOpensEveryScreenAndEachBackBringsItBack()
     {
@@ -214,6 +221,23 @@ public class MenuTests
         Assert.Contains("MoreInfo/Header: Night Cruiser", TestScene.Show());
         TestScene.Run("call ToyViewer MoreInfoPopupClosed", "drag 600 300 300 300");
         Assert.NotEqual(before, ViewerCamera());
+        // A lone second finger turns it, one that begins over the buttons doesn't, two fingers zoom.
+        before = ViewerCamera();
+        Touches((1, 600, 300, TouchPhase.Began));
+        Touches((1, 500, 300, TouchPhase.Moved));
+        Touches((1, 500, 300, TouchPhase.Ended));
+        Assert.NotEqual(before, ViewerCamera());
+        before = ViewerCamera();
+        Touches((0, 600, 700, TouchPhase.Began));
+        Touches((0, 500, 700, TouchPhase.Moved));
+        Touches((0, 500, 700, TouchPhase.Ended));
+        Assert.Equal(before, ViewerCamera());
+        Vector3 focus = Program.Find("Loc_Model").transform.position;
+        float zoom = Vector3.Distance(ViewerCamera(), focus);
+        Touches((0, 600, 300, TouchPhase.Began), (1, 700, 300, TouchPhase.Began));
+        Touches((0, 600, 302, TouchPhase.Moved), (1, 700, 302, TouchPhase.Moved));
+        Touches();
+        Assert.Equal(zoom + 2.0f, Vector3.Distance(ViewerCamera(), focus), 3);
 
         TestScene.Run("call ToyViewer OnReturnToBoxSelection", "frames 2", "call ArcticWaddler OnToyCarouselItemSelected",
             "call ToyViewer StartBoxOpenAnimation", "frames 20");

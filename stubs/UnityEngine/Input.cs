@@ -71,6 +71,12 @@ namespace UnityEngine
             return currentTouches[index];
         }
 
+        // Set by a test: the fingers down from the next frame on.
+        public static void SetTouches(params Touch[] touches)
+        {
+            currentTouches = touches;
+        }
+
         internal static void EndFrame()
         {
             heldBefore.Clear();
