@@ -280,8 +280,8 @@ public class LocManager : MonoBehaviour {
 	// --- SYSTEM LANGUAGE DETECTION ---
 	
 	public static Languages ParseRegionCode(string code) {
-		// Most codes match by prefix. "da", "ko", "zh_HK", "zh_TW" and "jp" must match exactly.
-		// Any other code falls back to English.
+		// Most codes match by prefix. "zh_HK" and "zh_TW" must match exactly; any other "zh" code is
+		// simplified Chinese. Any other code falls back to English.
 		if (code.IndexOf("en") == 0) {
 			return Languages.English;
 		}		
@@ -291,7 +291,7 @@ public class LocManager : MonoBehaviour {
 		else if (code.IndexOf("de") == 0) {
 			return Languages.German;
 		}
-		else if (code == "da") {
+		else if (code.IndexOf("da") == 0) {
 			return Languages.Danish;
 		}
 		else if (code.IndexOf("it") == 0) {
@@ -300,7 +300,7 @@ public class LocManager : MonoBehaviour {
 		else if (code.IndexOf("ru") == 0) {
 			return Languages.Russian;
 		}		
-		else if (code == "ko") {
+		else if (code.IndexOf("ko") == 0) {
 			return Languages.Korean;
 		}
 		else if (code == "zh_HK") {
@@ -309,7 +309,10 @@ public class LocManager : MonoBehaviour {
 		else if (code == "zh_TW") {
 			return Languages.Chinese_Traditional_TW;
 		}
-		else if (code == "jp") {
+		else if (code.IndexOf("zh") == 0) {
+			return Languages.Chinese_Simplified;
+		}
+		else if (code == "jp" || code.IndexOf("ja") == 0) {
 			return Languages.Japanese;
 		}
 		else if (code.IndexOf("nl") == 0) {			

@@ -282,6 +282,17 @@ public class MenuTests
         File.Delete(prefs);
     }
 
+    [Theory]
+    [InlineData("da_DK", LocManager.Languages.Danish)]
+    [InlineData("ko_KR", LocManager.Languages.Korean)]
+    [InlineData("zh_CN", LocManager.Languages.Chinese_Simplified)]
+    [InlineData("ja_JP", LocManager.Languages.Japanese)]
+    public void FirstStartDetectsTheDeviceLanguageWithItsRegion(string locale, LocManager.Languages language)
+    {
+        TestScene.Start(locale);
+        Assert.Equal(language, LocManager.Instance.CurrentLanguage);
+    }
+
     // ------------------------------------------------------------------ rules
 
     [Fact]
