@@ -74,13 +74,13 @@ public class SettingsMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unlike the pause menu, this turns voice back on without checking the language.
+    /// As in the pause menu, voice comes back on only for English.
     /// </summary>
     public void ToggleSFX() {
         PlayerSaveData.MuteSFX(!PlayerSaveData.IsSFXMuted());
         bool muted = PlayerSaveData.IsSFXMuted();
         AudioController.SetCategoryVolume("SFX", !muted ? 1.0f : 0.0f);
-        AudioController.SetCategoryVolume("VO", !muted ? 1.0f : 0.0f);
+        AudioController.SetCategoryVolume("VO", !muted && LocManager.Instance.CurrentLanguage == LocManager.Languages.English ? 1.0f : 0.0f);
         AudioController.SetCategoryVolume("UI", !muted ? 1.0f : 0.0f);
         AudioController.SetCategoryVolume("Pickups", !muted ? 1.0f : 0.0f);
     }

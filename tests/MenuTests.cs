@@ -154,6 +154,8 @@ public class MenuTests
         Assert.True(PlayerSaveData.IsMusicMuted() && PlayerSaveData.IsSFXMuted());
         Assert.True(TestScene.Logged("[Audio] SetCategoryVolume Music 0"));
         Assert.Contains("PopupGeneric/header: Facturación", TestScene.Show());
+        TestScene.Run("call SettingsMenu ToggleSFX");
+        Assert.Equal(0.0f, AudioController.GetCategoryVolume("VO"));
 
         TestScene.Run("call SettingsMenu OnBackButtonPressed", "frames 1");
         Assert.Contains("FeaturedVideoButton/Header: Tráiler 1", TestScene.Show());
