@@ -88,7 +88,10 @@ public class VideoDatabase : MonoBehaviour
     {
         WWW www = new WWW(databaseURL + "?t=" + UnityEngine.Random.value);
         yield return www;
-        ParseData(www.text);
+        if (string.IsNullOrEmpty(www.error))
+        {
+            ParseData(www.text);
+        }
     }
 
     private void ParseData(string sourceData)
@@ -159,10 +162,13 @@ public class VideoDatabase : MonoBehaviour
                 WWW www = new WWW(videoData[i].thumbURL + "?t=" + UnityEngine.Random.value);
                 yield return www;
 
-                if (www.texture != null)
+                // each read of www.texture makes a new texture, so it is read once and destroyed
+                Texture2D thumb = www.texture;
+                if (thumb != null)
                 {
-                    Texture2D tex = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, false);
+                    Texture2D tex = new Texture2D(thumb.width, thumb.height, TextureFormat.RGB24, false);
                     www.LoadImageIntoTexture(tex);
+                    Destroy(thumb);
 
                     www.Dispose();
                     www = null;
@@ -188,7 +194,7 @@ public class VideoDatabase : MonoBehaviour
                 // force featured to the top of the list
                 if (video0 == featured)
                 {
-                    return -1;
+                    return video1 == featured ? 0 : -1;
                 }
                 if (video1 == featured)
                 {
@@ -210,7 +216,7 @@ public class VideoDatabase : MonoBehaviour
                 // order those with toysku id using that
                 if (!zero0 && !zero1)
                 {
-                    return video0.toySkuNumber.CompareTo(video1.toySkuNumber);
+                    return int.Parse(video0.toySkuNumber).CompareTo(int.Parse(video1.toySkuNumber));
                 }
 
                 // force items without toysku to the front
