@@ -116,6 +116,7 @@ public class LocManager : MonoBehaviour {
 			// got alt table, parse it
 			ParseStringDatabase(www.text, category);
 		}
+		www.Dispose();
 	}
 	private void ParseStringDatabase (string sourceText, Category category) {
 		

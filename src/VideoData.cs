@@ -33,7 +33,7 @@ public class VideoData
         // fix for a dutch errors
         if (LocManager.Instance.CurrentLanguage == LocManager.Languages.Dutch && header.IndexOf("The ") == 0)
         {
-            value = value.Replace("The", string.Empty);
+            value = value.IndexOf("The ") == 0 ? value.Substring(4) : value;
         }
 
         return value;
