@@ -119,6 +119,8 @@ public class MaterialSwitch : MonoBehaviour {
 				break;
 				
 			case State.Damage:
+				// The flash starts from the originals, whatever Locked or an earlier flash left.
+				RestoreMaterials ();
 				GenerateMaterialLists(sourceData.damageMaterial, false);
 				// Duration and rate are reread each time Damage starts.
 				duration = sourceData.damageFlashDuration;

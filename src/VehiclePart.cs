@@ -61,15 +61,14 @@ public class VehiclePart
 		string name = LocManager.StripTrademarks(LocManager.Translate(displayName, LocManager.Category.Game));
 		//names that start with The
 		if (LocManager.Instance.CurrentLanguage == LocManager.Languages.Dutch) {
-			// String.Replace removes every occurrence, not only a leading article, so any "The" or
-			// "De" inside a word is also cut and leading spaces remain.
-			name = name.Replace("The", string.Empty);
-			name = name.Replace("De", string.Empty);
+			// Only a leading article and its space are cut, not the letters inside a word.
+			name = name.IndexOf("The ") == 0 ? name.Substring(4) : name;
+			name = name.IndexOf("De ") == 0 ? name.Substring(3) : name;
 		}
 
 		if (LocManager.Instance.CurrentLanguage == LocManager.Languages.French) {
-			name = name.Replace("Le", string.Empty);
-			name = name.Replace("La", string.Empty);
+			name = name.IndexOf("Le ") == 0 ? name.Substring(3) : name;
+			name = name.IndexOf("La ") == 0 ? name.Substring(3) : name;
 		}	
 		return name;
 	}
