@@ -97,7 +97,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
 
 		// The +1 keeps the bar above zero until the boss itself is hit, e.g. 6 minions: after 3
 		// kills it shows 1 - 3/7, about 57%, and after all 6 it shows 1/7.
-		float ret = Mathf.Clamp01(1.0f - (float)minionsDestroyed / (float)(maxMinionsToSpawn + 1));
+		float ret = Mathf.Clamp01(1.0f - (float)minionsDestroyed / (maxMinionsToSpawn + 1));
 		return ret;
 	}
 

@@ -73,7 +73,7 @@ public class CostumeSelect : MonoBehaviour
             {
                 foreach (CharacterData data in CharacterDatabase.GetCharacterData())
                 {
-                    GameObject instance = GameObject.Instantiate(carouselItemPrefab, null, true) as GameObject;
+                    GameObject instance = GameObject.Instantiate(carouselItemPrefab, null, true);
                     instance.transform.SetParent(background.carousel.transform, false);
 
                     CostumeSelectCarouselItem item = instance.GetComponent<CostumeSelectCarouselItem>();

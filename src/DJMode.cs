@@ -200,11 +200,11 @@ public class DJMode : MonoBehaviour
 
         if (success)
         {
-            MonoSingleton<VOHandler>.inst.VODJWin();
+            VOHandler.inst.VODJWin();
         }
         if (!success)
         {
-            MonoSingleton<VOHandler>.inst.VODJFail();
+            VOHandler.inst.VODJFail();
             cameraShakeAnimator.SetTrigger("Large");
             cameraShakeAnimator2.SetTrigger("Large");
         }
@@ -465,7 +465,7 @@ public class DJMode : MonoBehaviour
 
         // Misses pull the target from the midpoint toward the worst angle; with maxMisses 5, two
         // misses give 360 + 0.4 × 45 = 378.
-        float missLimitedAngle = Mathf.Lerp(accuracyIndicatorMidAngle, accuracyIndicatorMinAngle, Mathf.Clamp01((float)totalMisses / (float)maxMisses));
+        float missLimitedAngle = Mathf.Lerp(accuracyIndicatorMidAngle, accuracyIndicatorMinAngle, Mathf.Clamp01((float)totalMisses / maxMisses));
         // Each streak note pulls 10 degrees toward the best angle, capped at 315; 3 notes from 378
         // give 348.
         float streakLimitedAngle = Mathf.Max(missLimitedAngle - 10.0f * currentStreak, accuracyIndicatorMaxAngle);

@@ -54,7 +54,7 @@ public class DJModeTrack : MonoBehaviour
         }
 
         string[] beats = new string[4];
-        beatTiming = 60.0f / (float) BPM;
+        beatTiming = 60.0f / BPM;
 
         for (int i = 0; i < bars.Count; i++)
         {
@@ -78,7 +78,7 @@ public class DJModeTrack : MonoBehaviour
 
                         // Notes sit behind the origin by beat × beatTiming × noteSpeed; at 120 BPM
                         // and speed 4, beat 3 sits 3 × 0.5 × 4 = 6 units back.
-                        Vector3 translation = -path.movementDirection * (float) barIndex * beatTiming * noteSpeed;
+                        Vector3 translation = -path.movementDirection * barIndex * beatTiming * noteSpeed;
 
                         DJModeNoteInstance instance = new DJModeNoteInstance();
                         instance.gameObject = Instantiate(path.targetPrefab);

@@ -44,7 +44,7 @@ public class FollowCameraController : CameraController
 		GetComponent<Camera>().cullingMask = 0;
 		GetComponent<Camera>().eventMask = 0;
 
-		MonoSingleton<CameraManager>.inst.SetController(this);
+		CameraManager.inst.SetController(this);
 
 		cameraTransform.nearClipPlane = GetComponent<Camera>().nearClipPlane;
 		cameraTransform.farClipPlane = GetComponent<Camera>().farClipPlane;

@@ -87,7 +87,7 @@ public class GameEndlessRunner : MonoBehaviour
         Track.timeScale = 0.0f;
         isGameActive = false;
 
-        base.GetComponentInChildren<FollowCameraController>().player = player;
+        GetComponentInChildren<FollowCameraController>().player = player;
     }
 
     // Update is called once per frame
@@ -125,7 +125,7 @@ public class GameEndlessRunner : MonoBehaviour
         cutsceneNode.SetActive(false);
 
         GoalDatabase.BeginRound();
-        MonoSingleton<VOHandler>.inst.VOStartGame(CharacterDatabase.GetCharacterData(PlayerSaveData.CurrentCharacter()));
+        VOHandler.inst.VOStartGame(CharacterDatabase.GetCharacterData(PlayerSaveData.CurrentCharacter()));
 
         // Ensure GameObject & MonoBehaviour are now active
         gameObject.SetActive(true);

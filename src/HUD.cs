@@ -174,7 +174,7 @@ public class HUD : MonoBehaviour
 		{
 			// While the vehicle is active, the bar shows its remaining health rather than the
 			// pickup charge.
-			vehicleTargetFillPercentage = (float) player.vehicle.healthRemaining / (float)player.vehicle.health;
+			vehicleTargetFillPercentage = (float) player.vehicle.healthRemaining / player.vehicle.health;
 		}
 		else
 		{
@@ -196,7 +196,7 @@ public class HUD : MonoBehaviour
 			
 			// With 3 of 5 pickups the target is 0.6. If the requirement is zero, the division
 			// yields NaN or infinity, which Clamp01 does not turn into a usable fill.
-			vehicleTargetFillPercentage = Mathf.Clamp01((float) currentValue / (float)maxValue);
+			vehicleTargetFillPercentage = Mathf.Clamp01((float) currentValue / maxValue);
 			lastVehiclePickupCount = currentValue;
 		}
 		

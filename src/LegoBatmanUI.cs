@@ -111,7 +111,7 @@ public class LegoBatmanUI : MonoBehaviour
 			child.transform.SetParent(null, false);
 		}
 		
-		GameObject			screen = Instantiate(screenPrefab) as GameObject;
+		GameObject			screen = Instantiate(screenPrefab);
 		screen.transform.SetParent(instance.transform, false);
 		
 		foreach (GameObject child in instance.trailingScreens)

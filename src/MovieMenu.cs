@@ -45,10 +45,10 @@ public class MovieMenu : MonoBehaviour {
 
 		gameObject.SetActive(true);
 
-		MonoSingleton<VOHandler>.inst.MoreBatman();
+		VOHandler.inst.MoreBatman();
 		AudioController.Play("UI_PanelIn");
 
-		SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_MenuSection_Movie");
+		FlurryAnalytics.Instance.LogEvent("LBM_MenuSection_Movie");
 	}
 
 	public void LaunchCharacterBiographyScreen() {
@@ -61,7 +61,7 @@ public class MovieMenu : MonoBehaviour {
 
 		AudioController.Play("UI_Select");
 
-		SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_MenuSection_CharacterBio");
+		FlurryAnalytics.Instance.LogEvent("LBM_MenuSection_CharacterBio");
 	}
 
 	public void LaunchVideoMenu() {
@@ -99,7 +99,7 @@ public class MovieMenu : MonoBehaviour {
 		else {
 			ShowVideoSubscreen();
 
-			SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_MenuSection_Videos");
+			FlurryAnalytics.Instance.LogEvent("LBM_MenuSection_Videos");
 		}
 	}
 
@@ -107,7 +107,7 @@ public class MovieMenu : MonoBehaviour {
 		PlayerSaveData.AllowVideoStreaming(true);
 		popupMovies.SetActive(false);
 
-		SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_MenuSection_Videos");
+		FlurryAnalytics.Instance.LogEvent("LBM_MenuSection_Videos");
 
 		ShowVideoSubscreen();
 	}
@@ -141,14 +141,14 @@ public class MovieMenu : MonoBehaviour {
 		AudioController.Play("UI_Select");
 	}
 	public void TicketsPopupOKPressed() {
-		SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_Ticket_Press_Okay");
+		FlurryAnalytics.Instance.LogEvent("LBM_Ticket_Press_Okay");
 
 		popupTickets.SetActive(false);
 		ticketsWebViewOpener.webViewUrlOpen();
 	}
 
 	public void TicketsPopupCancelPressed() {
-		SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_Ticket_Press_Cancel");
+		FlurryAnalytics.Instance.LogEvent("LBM_Ticket_Press_Cancel");
 
 		popupTickets.SetActive(false);
 	}
@@ -166,7 +166,7 @@ public class MovieMenu : MonoBehaviour {
 		else {
 			minifigWebViewOpener.webViewUrlOpen();
 
-			SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_MenuSection_MiniFig");
+			FlurryAnalytics.Instance.LogEvent("LBM_MenuSection_MiniFig");
 		}
 		AudioController.Play("UI_Select");
 	}
@@ -175,7 +175,7 @@ public class MovieMenu : MonoBehaviour {
 		PlayerPrefs.SetInt("minifig_popup", 0);
 		popupMinifig.SetActive(false);
 
-		SingletonCrossSceneAutoCreate<FlurryAnalytics>.Instance.LogEvent("LBM_MenuSection_MiniFig");
+		FlurryAnalytics.Instance.LogEvent("LBM_MenuSection_MiniFig");
 
 		minifigWebViewOpener.webViewUrlOpen();
 	}

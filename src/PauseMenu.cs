@@ -45,13 +45,13 @@ public class PauseMenu : MonoBehaviour {
 			List<GoalDatabase.GoalData> goals = GoalDatabase.CurrentGoals();
 			if (goals != null && goals.Count > 0) {
 				foreach (var goal in goals) {
-					var goalDisplay = (GameObject)GameObject.Instantiate(goalsPrefab);
+					var goalDisplay = GameObject.Instantiate(goalsPrefab);
 					goalDisplay.transform.SetParent(goalsContainer.transform, false);
 					goalDisplay.GetComponent<HUDGoalDisplay>().Initialise(goal, false);
 				}
 			}
 		}
-        SingletonCrossSceneAutoCreate<TORVONO.FlurryAnalytics>.Instance.LogEvent( "LBM_MenuSection_Pause" );
+        TORVONO.FlurryAnalytics.Instance.LogEvent( "LBM_MenuSection_Pause" );
     }
 
 	new public void Update() {

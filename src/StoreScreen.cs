@@ -58,7 +58,7 @@ public class StoreScreen : MonoBehaviour
 
     public void OnBackButtonPressed()
     {
-        FullScreenFadeOut.Show(new FullScreenFadeOut.FadeOutCallback(OnBackButtonFadeComplete));
+        FullScreenFadeOut.Show(OnBackButtonFadeComplete);
         AudioController.Play("UI_Back");
     }
 
@@ -110,7 +110,7 @@ public class StoreScreen : MonoBehaviour
             int charTypeCount = Enum.GetNames(typeof(CharacterUpgradeType)).Length;
             for (int i = 0; i < charTypeCount; i++)
             {
-                GameObject characterUpgrade = Instantiate(characterUpgradePrefab) as GameObject;
+                GameObject characterUpgrade = Instantiate(characterUpgradePrefab);
                 characterUpgrade.transform.SetParent(scrollAreaParent.transform, false);
                 // Relies on CharacterUpgradeType values running 0 to count - 1.
                 characterUpgrade.GetComponent<StoreItemUpgradeCharacter>().Initialise((CharacterUpgradeType)i);
@@ -125,7 +125,7 @@ public class StoreScreen : MonoBehaviour
                 // Owned parts come first; locked ones are added by the two passes below.
                 if (!PlayerSaveData.IsVehiclePartUnlocked(part))   continue;
 
-                GameObject vehiclePartUpgrade = Instantiate(vehiclePartUpgradePrefab) as GameObject;
+                GameObject vehiclePartUpgrade = Instantiate(vehiclePartUpgradePrefab);
                 vehiclePartUpgrade.transform.SetParent(scrollAreaParent.transform, false);
                 vehiclePartUpgrade.GetComponent<StoreItemUpgradeVehicle>().Initialise(this, part);
             }
@@ -140,7 +140,7 @@ public class StoreScreen : MonoBehaviour
 
                 if (!PlayerSaveData.IsVehiclePartUnlocked(part))
                 {
-                    GameObject lockedUpgrade = Instantiate(lockedUpgradePrefab) as GameObject;
+                    GameObject lockedUpgrade = Instantiate(lockedUpgradePrefab);
                     lockedUpgrade.transform.SetParent(scrollAreaParent.transform, false);
                     lockedUpgrade.GetComponent<StoreItemLocked>().Initialise(part);
                 }
@@ -156,7 +156,7 @@ public class StoreScreen : MonoBehaviour
 
                 if (!PlayerSaveData.IsVehiclePartUnlocked(part))
                 {
-                    GameObject lockedUpgrade = Instantiate(lockedUpgradePrefab) as GameObject;
+                    GameObject lockedUpgrade = Instantiate(lockedUpgradePrefab);
                     lockedUpgrade.transform.SetParent(scrollAreaParent.transform, false);
                     lockedUpgrade.GetComponent<StoreItemLocked>().Initialise(part);
                 }

@@ -53,7 +53,7 @@ public class TitleScreen : MonoBehaviour
 		AudioController.Play( "LBM_Music_MainMenu" );
 		AudioController.StopCategory("Pickups", 0f);
 		AudioController.StopCategory("SFX", 0f);
-		MonoSingleton<VOHandler>.inst.VOTitleScreem();
+		VOHandler.inst.VOTitleScreem();
 		gameEndlessRunner.gameObject.SetActive(false);
 
         // push notifications
@@ -101,7 +101,7 @@ public class TitleScreen : MonoBehaviour
 		AudioController.Play("UI_SelectItem");
 		// The sub-screen is built in the fade callback, so the swap happens while the screen is
 		// covered.
-		FullScreenFadeOut.Show(new FullScreenFadeOut.FadeOutCallback(this.LaunchCostumeSelectFadeComplete));
+		FullScreenFadeOut.Show(this.LaunchCostumeSelectFadeComplete);
 	}
 
     public void LaunchCostumeSelectFadeComplete()
@@ -115,7 +115,7 @@ public class TitleScreen : MonoBehaviour
 
 	public void LaunchToyViewer()
 	{
-		FullScreenFadeOut.Show(new FullScreenFadeOut.FadeOutCallback(this.LaunchToyViewerFadeComplete));
+		FullScreenFadeOut.Show(this.LaunchToyViewerFadeComplete);
 		AudioController.Play("UI_Select");
 	}
 	private void LaunchToyViewerFadeComplete()
@@ -229,7 +229,7 @@ public class TitleScreen : MonoBehaviour
 
     public void LaunchBuilder()
     {
-        FullScreenFadeOut.Show(new FullScreenFadeOut.FadeOutCallback(LaunchBuilderFadeComplete));
+        FullScreenFadeOut.Show(LaunchBuilderFadeComplete);
         AudioController.Play("UI_Select");
     }
     
@@ -243,7 +243,7 @@ public class TitleScreen : MonoBehaviour
     
     public void LaunchMovieMenu()
     {
-        FullScreenFadeOut.Show(new FullScreenFadeOut.FadeOutCallback(LaunchMovieFadeComplete));
+        FullScreenFadeOut.Show(LaunchMovieFadeComplete);
         AudioController.Play("UI_Select");
     }
 
