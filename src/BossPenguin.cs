@@ -83,9 +83,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
 	{
 		// Once a projectile has locked on, further attacks are refused so only one shot can be
 		// aimed at the boss.
-		bool ret = isVulnerable && (state == State.Idle || state == State.Throw) && !isProjectileTarget;
-
-		return ret;
+		return isVulnerable && (state == State.Idle || state == State.Throw) && !isProjectileTarget;
 	}
 
 	public float CurrentHealthPercentage()
@@ -97,8 +95,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
 
 		// The +1 keeps the bar above zero until the boss itself is hit, e.g. 6 minions: after 3
 		// kills it shows 1 - 3/7, about 57%, and after all 6 it shows 1/7.
-		float ret = Mathf.Clamp01(1.0f - (float)minionsDestroyed / (maxMinionsToSpawn + 1));
-		return ret;
+		return Mathf.Clamp01(1.0f - (float)minionsDestroyed / (maxMinionsToSpawn + 1));
 	}
 
 	public Transform GetProjectileTargetTransform()
@@ -428,11 +425,9 @@ public class BossPenguin : MonoBehaviour, BossInterface
 			}
 		}
 
-		BossThrowHelper toRemove;
 		for (int i = 0; i < throwHelpersToRemove.Count; ++i)
 		{
-			toRemove = throwHelpersToRemove[i];
-			throwHelpers.Remove(toRemove);
+			throwHelpers.Remove(throwHelpersToRemove[i]);
 		}
 		throwHelpersToRemove.Clear();
 	}

@@ -155,8 +155,7 @@ public class BossPenguinMinion : OnTrackPlatform
 		}
 
 		// The minion faces the player (180°) in every state except Retreat.
-		Quaternion rotation = Quaternion.AngleAxis(newState == State.Retreat ? 0.0f : 180.0f, Vector3.up);
-		this.transform.localRotation = rotation;
+		this.transform.localRotation = Quaternion.AngleAxis(newState == State.Retreat ? 0.0f : 180.0f, Vector3.up);
 	}
 
 	public bool IsIdle()

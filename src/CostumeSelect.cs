@@ -285,7 +285,6 @@ public class CostumeSelect : MonoBehaviour
         {
             scrollVelocity = 0;
 
-            float prevScroll = scrollPosition;
             // Nearest multiple of spacing, e.g. spacing 3 and scroll -4.2 snaps to -3.
             float round = Mathf.Round(scrollPosition / carouselItemSpacing) * carouselItemSpacing;
             scrollPosition = MoveTowards(scrollPosition, round, carouselItemSnapSpeed);

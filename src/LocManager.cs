@@ -255,9 +255,7 @@ public class LocManager : MonoBehaviour {
 		// translate the name
 		string name = Translate(nameTextEnglish, Category.Game);
 				
-		string string1 = builtString.Replace("{name}", name);
-		string string2 = string1.Replace("{number}", number.ToString());
-		return string2;
+		return builtString.Replace("{name}", name).Replace("{number}", number.ToString());
 	}
 	
 	public static string BuildString(string baseTextEnglish, int number) {

@@ -80,8 +80,7 @@ public class PowerUpVehicle : PowerUp
         speedMultiplier = Mathf.Lerp(1.0f, maxSpeedMultiplier, evaluateCurve);
 
         // manual wheel rotation
-        float eqv = player.speed * 360.0f;
-        player.vehicle.UpdateWheelRotation(eqv);
+        player.vehicle.UpdateWheelRotation(player.speed * 360.0f);
     }
 
     public override void OnChangeLanes(bool moveLeft)
