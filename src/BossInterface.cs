@@ -12,5 +12,5 @@ public interface BossInterface
     void ToggleDJMode(bool djModeOn);
     void OnPause(bool pause);
     TrackChunkDifficulty NextDifficulty();
-    TrackChunkDifficulty NextDifficulty2();
+    TrackChunkDifficulty NextDifficultyLoop2();
 }

@@ -34,7 +34,7 @@ public class BossJoker : MonoBehaviour, BossInterface
     bool                        isPaused;                       // Whether Joker is currently paused
     float                       distanceFromPlayer;             // Current z Joker currently sits at
     bool                        hasReceivedDeathFallAnimationTrigger; // Received trigger to fall to earth
-    float                       fallAcceleration;               // Current speed Joker is falling at
+    float                       fallSpeed;                      // Current speed Joker is falling at
     float                       fallGravity = 9.8f;             // Gravity we use for Joker's fall (Meters)
     float                       lanePosition;                   // Joker's actual position in the lane he currently occupies. We need this as it changes over time rather than being positioned directly on a nice clean lane preset. Only affects X value of position once Joker begins lane change
     int                         currentLaneIndex = 1;           // Index of lane offset values Joker is currently in
@@ -325,10 +325,9 @@ public class BossJoker : MonoBehaviour, BossInterface
         newPosition.x = lanePosition - player.movement.position.x;
 
         // Descend
-        fallAcceleration += fallGravity * Track.deltaTime;
-        // fallAcceleration is really a speed that grows by gravity each frame; clamp at 0 stops
-        // Joker sinking below the ground.
-        newPosition.y -= fallAcceleration * Track.deltaTime;
+        fallSpeed += fallGravity * Track.deltaTime;
+        // fallSpeed grows by gravity each frame; clamp at 0 stops Joker sinking below the ground.
+        newPosition.y -= fallSpeed * Track.deltaTime;
         newPosition.y = Mathf.Max(0.0f, newPosition.y);
 
         // Move with the track
@@ -700,7 +699,7 @@ public class BossJoker : MonoBehaviour, BossInterface
         return nextDifficulty;
     }
 
-    public TrackChunkDifficulty NextDifficulty2()
+    public TrackChunkDifficulty NextDifficultyLoop2()
     {
         return nextDifficulty2;
     }

@@ -508,15 +508,15 @@ public class BossPenguin : MonoBehaviour, BossInterface
 
 	public int CurrentMinionCount()
 	{
-		int ret = 0;
+		int count = 0;
 		for (int i = 0; i < minions.Length; ++i)
 		{
 			if (minions[i] != null)
 			{
-				ret++;
+				count++;
 			}
 		}
-		return ret;
+		return count;
 	}
 
 	public void ToggleDJMode(bool djModeOn)
@@ -551,7 +551,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
 		return nextDifficulty;
 	}
 
-	public TrackChunkDifficulty NextDifficulty2()
+	public TrackChunkDifficulty NextDifficultyLoop2()
 	{
 		return nextDifficulty2;
 	}

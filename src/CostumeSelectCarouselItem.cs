@@ -27,21 +27,21 @@ public class CostumeSelectCarouselItem : MonoBehaviour
 
         if (modelHolder != null)
         {
-            GameObject o = characterData.Create();
-            o.transform.SetParent(modelHolder.transform, false);
+            GameObject model = characterData.Create();
+            model.transform.SetParent(modelHolder.transform, false);
 
-            Animator[] animators = o.GetComponentsInChildren<Animator>(true);
+            Animator[] animators = model.GetComponentsInChildren<Animator>(true);
             foreach (Animator animator in animators)
             {
                 // Animators are stripped so the model does not animate inside the carousel.
                 GameObject.Destroy(animator);
             }
 
-            UnityUtil.SetLayerRecursive(o, modelHolder);
+            UnityUtil.SetLayerRecursive(model, modelHolder);
 
             // Materials are cached before any lock state is set, so RestoreMaterials can bring
             // back the originals after purchase.
-            materialSwitch.CacheMaterials(o);
+            materialSwitch.CacheMaterials(model);
         }
 
         if(PlayerSaveData.IsCharacterUnlocked(characterData))

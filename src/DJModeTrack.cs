@@ -33,7 +33,7 @@ public class DJModeTrack : MonoBehaviour
     public float noteVisibilityTime = 2.0f;
 
     int lastBeatChecked;
-    int firstInvisibleBar;
+    int firstInvisibleBeat;
 
     public void Initialise(DJMode mode)
     {
@@ -74,11 +74,11 @@ public class DJModeTrack : MonoBehaviour
                     else
                     {
                         DJModeNotePath path = mode.paths[k];
-                        int barIndex = i * 4 + j;
+                        int beatIndex = i * 4 + j;
 
                         // Notes sit behind the origin by beat × beatTiming × noteSpeed; at 120 BPM
                         // and speed 4, beat 3 sits 3 × 0.5 × 4 = 6 units back.
-                        Vector3 translation = -path.movementDirection * barIndex * beatTiming * noteSpeed;
+                        Vector3 translation = -path.movementDirection * beatIndex * beatTiming * noteSpeed;
 
                         DJModeNoteInstance instance = new DJModeNoteInstance();
                         instance.gameObject = Instantiate(path.targetPrefab);
@@ -103,18 +103,18 @@ public class DJModeTrack : MonoBehaviour
 
         lastBeatChecked = -1;
 
-        firstInvisibleBar = 0;
+        firstInvisibleBeat = 0;
         if (initialDelay < noteVisibilityTime)
         {
             float remainingTime = noteVisibilityTime - initialDelay;
             // Beats due within the visibility window at the start stay shown; with a 3 s window, a
             // 2 s delay and 0.5 s beats, beats 0 to 2 are visible.
-            firstInvisibleBar = (int)(remainingTime / beatTiming) + 1;
+            firstInvisibleBeat = (int)(remainingTime / beatTiming) + 1;
         }
 
         for (int i = 0; i < notes.Length; i++)
         {
-            for (int j = firstInvisibleBar; j < notes[i].Count; j++)
+            for (int j = firstInvisibleBeat; j < notes[i].Count; j++)
             {
                 if (notes[i][j] != null)
                 {
@@ -135,13 +135,13 @@ public class DJModeTrack : MonoBehaviour
             noteContainers[i].transform.localPosition = mode.paths[i].movementDirection * noteSpeed * (trackTime - initialDelay);
         }
 
-        if (firstInvisibleBar >= notes[0].Count)
+        if (firstInvisibleBeat >= notes[0].Count)
             return;
 
         float visibilityThresholdTime = initialDelay;
-        if (firstInvisibleBar > 0)
+        if (firstInvisibleBeat > 0)
         {
-            visibilityThresholdTime += firstInvisibleBar * beatTiming;
+            visibilityThresholdTime += firstInvisibleBeat * beatTiming;
         }
 
         // At most one beat is revealed per frame, so reveals lag if frame time exceeds beatTiming.
@@ -149,12 +149,12 @@ public class DJModeTrack : MonoBehaviour
         {
             for (int i = 0; i < notes.Length; i++)
             {
-                if (notes[i][firstInvisibleBar] != null)
+                if (notes[i][firstInvisibleBeat] != null)
                 {
-                    notes[i][firstInvisibleBar].gameObject.SetActive(true);
+                    notes[i][firstInvisibleBeat].gameObject.SetActive(true);
                 }
             }
-            firstInvisibleBar++;
+            firstInvisibleBeat++;
         }
     }
 
@@ -189,22 +189,22 @@ public class DJModeTrack : MonoBehaviour
     {
         // The nearest beat is used, so a tap more than half a beat off checks the neighbouring
         // beat.
-        int barIndex = (int)Mathf.Round((trackTime - initialDelay) / beatTiming);
-        if (barIndex < 0 || barIndex >= notes[lane].Count)
+        int beatIndex = (int)Mathf.Round((trackTime - initialDelay) / beatTiming);
+        if (beatIndex < 0 || beatIndex >= notes[lane].Count)
             return false;
 
-        if (notes[lane][barIndex] == null)
+        if (notes[lane][beatIndex] == null)
         {
             return false;
         }
 
-        if (notes[lane][barIndex].hit)
+        if (notes[lane][beatIndex].hit)
         {
             return false;
         }
 
         Bounds noteBounds;
-        UnityUtil.CalculateBoundingBox(notes[lane][barIndex].gameObject, out noteBounds);
+        UnityUtil.CalculateBoundingBox(notes[lane][beatIndex].gameObject, out noteBounds);
         // Scales the note's extents by the expansion factor to make taps more lenient.
         noteBounds = new Bounds(noteBounds.center,
             2.0f * noteBoundingBoxExpansion * noteBounds.extents);
@@ -217,8 +217,8 @@ public class DJModeTrack : MonoBehaviour
         if (noteBounds.min.z > buttonBounds.max.z)
             return false;
 
-        notes[lane][barIndex].hit = true;
-        notes[lane][barIndex].gameObject.SetActive(false);
+        notes[lane][beatIndex].hit = true;
+        notes[lane][beatIndex].gameObject.SetActive(false);
 
         return true;
     }

@@ -212,14 +212,14 @@ public class EOR : MonoBehaviour
         UnityUtil.DestroyAllChildren(background.rewardHolderWeapon, false);
         UnityUtil.DestroyAllChildren(background.rewardHolderWheel, false);
 
-        GameObject o = vehiclePart.Create();
-        Animator animator = o.GetComponent<Animator>();
-        if(animator != null)
+        GameObject model = vehiclePart.Create();
+        Animator modelAnimator = model.GetComponent<Animator>();
+        if(modelAnimator != null)
         {
-            animator.enabled = false;
+            modelAnimator.enabled = false;
         }
 
-        UIUtil.InitialiseModel(o, holder);
+        UIUtil.InitialiseModel(model, holder);
         UIUtil.InitialiseRarity(rewardRarity, vehiclePart.rarity);
         UIUtil.InitialiseStarRating(rewardStars, vehiclePart.stars, true);
     }

@@ -301,7 +301,7 @@ public class GameEndlessRunner : MonoBehaviour
                 // takes the second-loop route.
                 if (track.currentDifficulty.type >= initialDifficultyLoop2)
                 {
-                    OnAreaTransitionTriggered(bossInterface.NextDifficulty2());
+                    OnAreaTransitionTriggered(bossInterface.NextDifficultyLoop2());
                 }
                 else
                 {
@@ -373,13 +373,13 @@ public class GameEndlessRunner : MonoBehaviour
         }
 
         // Entries in a chunk's object list can be null, so they are skipped.
-        foreach (TrackPiece tp in track.trackPieces)
+        foreach (TrackPiece piece in track.trackPieces)
         {
-            foreach (TrackObject to in tp.chunk.trackObjects)
+            foreach (TrackObject trackObject in piece.chunk.trackObjects)
             {
-                if (to != null)
+                if (trackObject != null)
                 {
-                    to.OnPause(pause);
+                    trackObject.OnPause(pause);
                 }
             }
         }

@@ -100,7 +100,7 @@ public class HUD : MonoBehaviour
 		vehicleTargetFillPercentage = 0.0f;
 		
 		InitialiseGoalsList();
-		InitialseProjectiles();
+		InitialiseProjectiles();
 		ShowPauseButton(true);
 
 		// Redraws at once so the HUD shows no stale values from the last run before the next
@@ -300,7 +300,7 @@ public class HUD : MonoBehaviour
 				GetComponent<Animator>().SetTrigger("In");
 				
 				// With no goals there is no ramp, so track time runs at normal speed.
-				Track.timeScale2 = 1.0f;
+				Track.goalDisplayTimeScale = 1.0f;
 			}
 		}
 		else
@@ -330,7 +330,7 @@ public class HUD : MonoBehaviour
 		{
 			// Track speed follows the curve for as long as scaling is active; only
 			// DismissInitialGoalsDisplay switches it off.
-			Track.timeScale2 = initialGoalDisplayTrackTimeScale.Evaluate(initialGoalDisplayElapsed);
+			Track.goalDisplayTimeScale = initialGoalDisplayTrackTimeScale.Evaluate(initialGoalDisplayElapsed);
 		}
 	}
 	
@@ -356,7 +356,7 @@ public class HUD : MonoBehaviour
 		
 		if (instance.shouldScaleTime)
 		{
-			Track.timeScale2 = 1.0f;
+			Track.goalDisplayTimeScale = 1.0f;
 			
 			instance.shouldScaleTime = false;
 		}
@@ -366,7 +366,7 @@ public class HUD : MonoBehaviour
 
 	
 	// --------------------------------------
-	private void InitialseProjectiles()
+	private void InitialiseProjectiles()
 	{
 		batarangIconsGroup.transform.localScale = Vector3.one;
 		vehicleIconsGroup.transform.localScale = Vector3.one;

@@ -56,12 +56,12 @@ public class ModelViewerInputHandler : MonoBehaviour {
 	private Vector3 startFocusPosition;
 
 	/// <summary>
-	/// 0 means idle, 1 means rotating with touchIndices[0], 2 means zooming with both indices.
+	/// 0 means idle, 1 means rotating with trackedFingerIds[0], 2 means zooming with both indices.
 	/// </summary>
 	private int touchesTracked = 0;
 
 	private Vector2[] initialTouchPosition = new Vector2[2];
-	private int[] touchIndices = new int[] { -1, -1 };
+	private int[] trackedFingerIds = new int[] { -1, -1 };
 
 	private Vector3 initialMousePosition;
 	private bool mouseDown = false;
@@ -189,7 +189,7 @@ public class ModelViewerInputHandler : MonoBehaviour {
 					if (touchesTracked == 0) {
 						// we're rotating
 						initialTouchPosition[0] = touch.position;
-						touchIndices[0] = touch.fingerId;
+						trackedFingerIds[0] = touch.fingerId;
 						touchesTracked = 1;
 
 						// set the start parameters for this rotation
@@ -202,9 +202,9 @@ public class ModelViewerInputHandler : MonoBehaviour {
 					}
 					else if (touchesTracked == 1) {
 						// a second finger starts the zoom, from where both fingers are now
-						initialTouchPosition[0] = GetTrackedTouch(touchIndices[0]).position;
+						initialTouchPosition[0] = GetTrackedTouch(trackedFingerIds[0]).position;
 						initialTouchPosition[1] = touch.position;
-						touchIndices[1] = touch.fingerId;
+						trackedFingerIds[1] = touch.fingerId;
 						touchesTracked = 2;
 						startZoom = currentZoom;
 						handledTouch = true;
@@ -215,7 +215,7 @@ public class ModelViewerInputHandler : MonoBehaviour {
 
 		// should we still be rotating?
 		if (touchesTracked == 1) {
-			Touch trackedTouch = GetTrackedTouch(touchIndices[0]);
+			Touch trackedTouch = GetTrackedTouch(trackedFingerIds[0]);
 
 			if (trackedTouch.phase == TouchPhase.Moved) {
 				// let's update the rotation
@@ -237,8 +237,8 @@ public class ModelViewerInputHandler : MonoBehaviour {
 		else if (touchesTracked == 2) {
 			// Zoom gesture must use two fingers
 
-			Touch firstTouch = GetTrackedTouch(touchIndices[0]);
-			Touch secondTouch = GetTrackedTouch(touchIndices[1]);
+			Touch firstTouch = GetTrackedTouch(trackedFingerIds[0]);
+			Touch secondTouch = GetTrackedTouch(trackedFingerIds[1]);
 
 			if (firstTouch.phase == TouchPhase.Ended || firstTouch.phase == TouchPhase.Canceled ||
 				secondTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Canceled) {
@@ -265,8 +265,7 @@ public class ModelViewerInputHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// touchIndices hold finger ids, not positions in the touch list; a finger no longer down
-	/// reads as canceled.
+	/// Finds a tracked finger by its id; a finger no longer down reads as canceled.
 	/// </summary>
 	private Touch GetTrackedTouch(int fingerId) {
 		for (int i = 0; i < Input.touchCount; ++i) {

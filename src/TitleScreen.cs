@@ -53,7 +53,7 @@ public class TitleScreen : MonoBehaviour
 		AudioController.Play( "LBM_Music_MainMenu" );
 		AudioController.StopCategory("Pickups", 0f);
 		AudioController.StopCategory("SFX", 0f);
-		VOHandler.inst.VOTitleScreem();
+		VOHandler.inst.VOTitleScreen();
 		gameEndlessRunner.gameObject.SetActive(false);
 
         // push notifications

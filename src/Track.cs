@@ -7,12 +7,12 @@ using UnityEngine;
 public class Track : MonoBehaviour
 {
     public static float timeScale = 1.0f;
-    public static float timeScale2 = 1.0f;
+    public static float goalDisplayTimeScale = 1.0f;
 
     // Run time: stops while paused and follows the HUD's goal ramp.
     public static float deltaTime
     {
-        get { return Time.deltaTime * timeScale * timeScale2; }
+        get { return Time.deltaTime * timeScale * goalDisplayTimeScale; }
     }
 
     public float laneWidth = 2.0f;
@@ -32,7 +32,7 @@ public class Track : MonoBehaviour
 
     void Awake()
     {
-        timeScale2 = 1.0f;
+        goalDisplayTimeScale = 1.0f;
     }
 
     public void Initialise(Player player, TrackChunkDifficulty difficulty)

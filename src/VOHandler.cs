@@ -8,7 +8,7 @@ public class VOHandler : MonoSingleton<VOHandler>
         AudioController.Play("VO_MoreBatman");
     }
 
-    public void VOTitleScreem()
+    public void VOTitleScreen()
     {
         AudioController.Play("VO_TitleScreen");
     }
