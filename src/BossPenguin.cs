@@ -470,7 +470,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
 			{
 				// With three available minions, every minion except the chosen one attacks, so two
 				// attack.
-				lastAttackChoice = MathUtil.RandomNoRepeat(3, -1);
+				lastAttackChoice = MathUtil.RandomNoRepeat(MAX_LANES, -1);
 				for (int i = 0; i < MAX_LANES; ++i)
 				{
 					if (i != lastAttackChoice)

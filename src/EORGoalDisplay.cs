@@ -52,7 +52,7 @@ public class EORGoalDisplay : MonoBehaviour
 		goalData = data;
 		// Initialise can run before the referenced scripts have run Awake and Start, so setup
 		// waits for the first LateUpdate.
-		needsInit = true; // defer init because other scripts may not have run Awake and Start yet
+		needsInit = true;
 	}
 	
 	

@@ -171,7 +171,7 @@ public class ModelViewerInputHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Udates rotation using touches
+	/// Updates rotation using touches
 	/// </summary>
 	/// <returns>True if any touch was used, false otherwise</returns>
 	private bool UpdateTouch() {
@@ -418,7 +418,7 @@ public class ModelViewerInputHandler : MonoBehaviour {
 
 	#endregion Camera Profiles
 
-	#region CameraProblile type
+	#region CameraProfile type
 
 	[System.Serializable]
 	public class CameraProfile {
@@ -453,5 +453,5 @@ public class ModelViewerInputHandler : MonoBehaviour {
 		public bool wrapPhi = true;
 	}
 
-	#endregion CameraProblile type
+	#endregion CameraProfile type
 }
